@@ -1290,9 +1290,7 @@ namespace WELRATRA
         {
             lock (this)
             {
-                // The second half of this test compares the field with itself, so it is always
-                // false and this block never runs; the assignment below is the only effect.
-                if (lConnectionState != 0 && myConnectionState != myConnectionState)
+                if (lConnectionState != 0 && lConnectionState != myConnectionState)
                 {
                     ToggleAutoReport();
                     DateTime lastCheck = DateTime.Now;

@@ -213,8 +213,8 @@ namespace WELRATRA
 
 		/// <summary>
 		/// Every received byte is logged to the monitor queue first, then routed by state:
-		/// AUTOREPORT keeps a bounded rolling buffer, INTERACTIVE feeds the read queue, and any
-		/// other state (UNKNOWN or BOOTLOADER) is switched to AUTOREPORT and the byte is dropped.
+		/// AUTOREPORT keeps a bounded rolling buffer, INTERACTIVE and BOOTLOADER feed the read
+		/// queue, and UNKNOWN is switched to AUTOREPORT and the byte is dropped.
 		/// </summary>
 		virtual protected void ProcessByte(byte ldata)
 		{
@@ -263,7 +263,7 @@ namespace WELRATRA
 					myAutoQueue.Dequeue();
 				}
 			}
-			else if (myConnectionState == INTERACTIVE)
+			else if (myConnectionState == INTERACTIVE || myConnectionState == BOOTLOADER)
 			{
 				lock (myReadQueue)
 				{
@@ -495,8 +495,8 @@ namespace WELRATRA
 			int ldata = -1;
 			DateTime ltime1 = DateTime.Now;
 			// Polls until a byte reaches the read queue or response_delay_max milliseconds pass.
-			// Bytes are only queued in INTERACTIVE state, so in other states this always waits out
-			// the full timeout and returns -1.
+			// Bytes are only queued in INTERACTIVE and BOOTLOADER states, so in other states this
+			// always waits out the full timeout and returns -1.
 			while ((DateTime.Now.Subtract(ltime1)).TotalMilliseconds < response_delay_max)
 			{
 				try

@@ -121,6 +121,22 @@ namespace WELRATRA
         /// The command to access special EMC functions indexed by Command Address
         /// </summary>
         private const byte ACCESS_CMD = 0xac;
+        /// <summary>
+        /// The length of a register read frame: header, length, SET_ADDRESS, address low, address high, READ_x, checksum
+        /// </summary>
+        private const int cmd_len = 7;
+        /// <summary>
+        /// The offset of the length byte in a frame
+        /// </summary>
+        private const int LEN_OFFSET = 1;
+        /// <summary>
+        /// The offset of the first command byte (SET_ADDRESS) in a frame
+        /// </summary>
+        private const int ADDR_OFFSET = 2;
+        /// <summary>
+        /// The offset of the first data byte in a reply
+        /// </summary>
+        private const int RETURN_OFFSET = 2;
         #endregion
         protected int COMMAND_ADDR;           //!< COMMAND_ADDR address
 
@@ -939,6 +955,13 @@ namespace WELRATRA
         {
             return GetRegister24(addr, ref data);
         }
+        public override bool GetRegister(int addr, ref double data)
+        {
+            uint v1 = 0;
+            bool b = GetRegister24(addr, ref v1);
+            data = (double)v1;
+            return b;
+        }
         public override bool SetRegister(int addr, uint data)
         {
             return SetRegister24(addr, data);
@@ -1064,15 +1087,15 @@ namespace WELRATRA
             for (int i = 0; i < r.Length; i++) r[i] = null;
             r[0] = new Widget_SSI();
             r[1] = new Widget_Device();
-            r[2] = new Widget_6610_LMU_Register_Scaling();
+            r[2] = new Widget_SCALE();
             r[3] = new Widget_6610_LMU_Config();
             r[4] = new Widget_6610_LMU_Command();
             r[5] = new Widget_6610_LMU_Calibration();
             r[6] = new Widget_Powers();
             r[7] = new Widget_Energies();
-            r[8] = new Widget_6610_LMU_Fundamental();
+            r[8] = new Widget_Fundamentals();
             r[9] = new Widget_6610_LMU_MinMax();
-            r[10] = new Widget_6610_LMU_Alarms();
+            r[10] = new Widget_6610_SAG_Alarms();
             r[11] = new Widget_SerialPortMonitor();
             return r;
         }
@@ -1589,7 +1612,7 @@ namespace WELRATRA
             for (int i = 0; i < r.Length; i++) r[i] = null;
             r[0] = new Widget_SSI();
             r[1] = new Widget_Direct();
-            r[2] = new Widget_6610_LMU_Register_Scaling();
+            r[2] = new Widget_SCALE();
             r[3] = new Widget_6610_LMU_Command();
             r[5] = new Widget_Powers();
             r[7] = new Widget_Fundamentals();

@@ -19,7 +19,7 @@ namespace WELRATRA
             }
 
             widget_list[0] = new Widget_SSI();
-            widget_list[1] = new Widget_6610_LMU_Register_Scaling();
+            widget_list[1] = new Widget_SCALE();
             widget_list[2] = new Widget_6610_LMU_Config();
             widget_list[4] = new Widget_6610_LMU_Command();
             widget_list[5] = new Widget_6610_LMU_Calibration();

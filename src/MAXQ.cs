@@ -8,7 +8,7 @@ namespace WELRATRA
 {
 	public class MAXQ
 	{	 
-		protected WELREVEX_BASE.SerialConnection myConnection;
+		protected MELLENEX.SerialConnection myConnection;
 		protected System.Windows.Forms.Form myForm;
 		protected System.IO.StreamWriter myStream;
 		protected bool myStream_is_a_script;
@@ -140,7 +140,7 @@ namespace WELRATRA
 			// means the Opened handler is attached only once.
 			if(myConnection == null)
 			{
-				myConnection = new WELREVEX_BASE.SerialConnection();
+				myConnection = new MELLENEX.SerialConnection();
 				myConnection.Opened += new System.EventHandler(this.mySerialConnectionOpened);
 				myConnection.SetID(myID);
 			}
@@ -155,7 +155,7 @@ namespace WELRATRA
 			}
 			if(myConnection == null)
 			{
-				myConnection = new WELREVEX_BASE.SerialConnection();
+				myConnection = new MELLENEX.SerialConnection();
 				myConnection.Opened += new System.EventHandler(this.mySerialConnectionOpened);
 				myConnection.SetID(myID);
 			}
@@ -170,7 +170,7 @@ namespace WELRATRA
 			}
 			if(myConnection == null)
 			{
-				myConnection = new WELREVEX_BASE.SerialConnection();
+				myConnection = new MELLENEX.SerialConnection();
 				myConnection.Opened += new System.EventHandler(this.mySerialConnectionOpened);
 				myConnection.SetID(myID);
 			}
@@ -185,7 +185,7 @@ namespace WELRATRA
 			}
 			if(myConnection == null)
 			{
-				myConnection = new WELREVEX_BASE.SerialConnection();
+				myConnection = new MELLENEX.SerialConnection();
 				myConnection.Opened += new System.EventHandler(this.mySerialConnectionOpened);
 				myConnection.SetID(myID);
 			}
@@ -298,7 +298,7 @@ namespace WELRATRA
 			myStream.Write("using WELRATRA;\n");
 			myStream.Write("public class WelrevexScript\n");
 			myStream.Write("{\n");
-			myStream.Write(String.Format("\tpublic static void RunScript(WELRATRA._6631 {0})\n",GetID()));
+			myStream.Write(String.Format("\tpublic static void RunScript(WELRATRA.MAXQ {0})\n",GetID()));
 			myStream.Write("\t{\n");
 
 		}
@@ -748,11 +748,11 @@ namespace WELRATRA
 			// and -0.1234 gives ")1A4=-0.123".
 			if (data < 0)
 			{
-				cmd = (")" + string.Format("{0,0:X0}", address) + "="  + string.Format("{0,0.###}", data) + myEOL);
+				cmd = (")" + string.Format("{0,0:X0}", address) + "="  + string.Format("{0:0.###}", data) + myEOL);
 			}	
 			else
 			{
-				cmd = (")" + string.Format("{0,0:X0}", address) + "=+"  + string.Format("{0,0.###}", data) + myEOL);
+				cmd = (")" + string.Format("{0,0:X0}", address) + "=+"  + string.Format("{0:0.###}", data) + myEOL);
 			}
 
 			try
@@ -956,7 +956,7 @@ namespace WELRATRA
 			// Here "+" is always added, so a negative value becomes "=+-" followed by the number,
 			// e.g. -1 gives "[1A4=+-1". This differs from SetRegister(int, double), which leaves
 			// out the "+" for negative values.
-			cmd = ("[" + string.Format("{0,0:X0}", address) + "=+" + string.Format("{0,0.###}", data) + myEOL);
+			cmd = ("[" + string.Format("{0,0:X0}", address) + "=+" + string.Format("{0:0.###}", data) + myEOL);
 
 			try
 			{

@@ -183,10 +183,10 @@ namespace WELRATRA
             // The header opens a RunScript method whose parameter is named after the current ID.
             // Later lines are prefixed with myID at write time, so they match that parameter only
             // while the ID stays the same.
-            myStream.Write("using MAXQ3103;\n");
+            myStream.Write("using WELRATRA;\n");
             myStream.Write("public class WelrevexScript\n");
             myStream.Write("{\n");
-            myStream.Write(string.Format("\tpublic static void RunScript(MAXQ3103.MAXQ3103_V2_22 {0})\n", GetID()));
+            myStream.Write(string.Format("\tpublic static void RunScript(WELRATRA.MAXQ3103_V2_22 {0})\n", GetID()));
             myStream.Write("\t{\n");
         }
 
