@@ -247,6 +247,7 @@ namespace WELRATRA
 			// open. AutoFlush makes sure each logged call reaches the disk right away.
 			myStream = new System.IO.StreamWriter(filename);
 			myStream.AutoFlush = true;		
+			myStream_is_a_script = false;
 			if(myStream != null)
 			{
 				myStream.Write(myID + ".OpenOutputFile(\"" + filename + "\");\n");
@@ -292,8 +293,6 @@ namespace WELRATRA
 			// statements inside that method. CloseScriptFile adds the closing braces.
 			myStream = new System.IO.StreamWriter(filename);
 			myStream.AutoFlush = true;
-			// The flag is never reset here, so if a log file is opened later, CloseScriptFile
-			// would still add the script's closing braces to it.
 			myStream_is_a_script = true;
 			myStream.Write("using WELRATRA;\n");
 			myStream.Write("public class WelrevexScript\n");
