@@ -23,6 +23,31 @@ namespace WELRATRA.Tests
             return lValue;
         }
 
+        // an SSI device whose link flips a bit of every reply's checksum byte
+        class CorruptingSsi : EMC_DEVICE_SSI
+        {
+            public override bool GetResponse(ref byte[] rsp, ref int rsp_len)
+            {
+                bool lResult = base.GetResponse(ref rsp, ref rsp_len);
+                rsp[rsp_len - 1] ^= 0x01;
+                return lResult;
+            }
+        }
+
+        [Fact]
+        public void AReplyWithABadChecksumIsRefused()
+        {
+            using (Board lBoard = new Board(true, "0x10=0x123456"))
+            {
+                EMC_DEVICE_SSI lDevice = Connected(new CorruptingSsi(), lBoard);
+                uint lValue = 0;
+                Assert.False(lDevice.GetRegister24(0x10, ref lValue));
+                Assert.False(lDevice.GetRegister16(0x10, ref lValue));
+                Assert.False(lDevice.GetRegister8(0x10, ref lValue));
+                lDevice.Disconnect();
+            }
+        }
+
         [Fact]
         public void RegistersReadAndWriteIn8_16And24Bits()
         {
