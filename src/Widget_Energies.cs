@@ -1,205 +1,21 @@
 using System;
-using System.ComponentModel;
-using System.Drawing;
-using System.Windows.Forms;
 
 namespace WELRATRA
 {
     /// <summary>
-    /// Energy accumulators of the device: one column per measurement, laid out left to right as in
-    /// Widget_Powers, with an update button spanning them all and a button that clears the
-    /// accumulators.
+    /// Energy accumulators of the device, one column per measurement, and a button that clears
+    /// them.
     /// </summary>
-    public class Widget_Energies : Widget_EMC
+    public class Widget_Energies : Widget_Readings
     {
-        private System.ComponentModel.IContainer components = null;
-        private System.Windows.Forms.Label[] labelRows;
-        private System.Windows.Forms.Button buttonMeasure;
-        private System.Windows.Forms.Button buttonClear;
-        private System.Windows.Forms.TextBox textBoxResponse;
-
-        // Row names, in the order Read and Supports take them; each is the getter's suffix.
-        private static readonly string[] myRowNames = { "EV", "EI", "EP", "EQ", "ES", "EPP", "EQP", "ESP", "EPN", "EQN", "ESN" };
-
-        #region Windows Form Designer generated code
-
-        /// <summary>
-        /// Clean up any resources being used.
-        /// </summary>
-        protected override void Dispose(bool disposing)
-        {
-            if (disposing && (components != null))
-            {
-                components.Dispose();
-            }
-            base.Dispose(disposing);
-        }
-
-        private void InitializeComponent()
-        {
-            this.labelRows = new System.Windows.Forms.Label[myRowNames.Length];
-            this.buttonMeasure = new System.Windows.Forms.Button();
-            this.buttonClear = new System.Windows.Forms.Button();
-            this.textBoxResponse = new System.Windows.Forms.TextBox();
-            this.SuspendLayout();
-            // 
-            // labelRows: one per row, beside the text boxes of the columns (26 px apart)
-            // 
-            for (int l = 0; l < myRowNames.Length; l++)
-            {
-                this.labelRows[l] = new System.Windows.Forms.Label();
-                this.labelRows[l].AutoSize = true;
-                this.labelRows[l].Location = new System.Drawing.Point(2, 23 + 26 * l);
-                this.labelRows[l].Name = "label" + myRowNames[l];
-                this.labelRows[l].Text = myRowNames[l];
-                this.Controls.Add(this.labelRows[l]);
-            }
-            // 
-            // buttonMeasure
-            // 
-            this.buttonMeasure.Location = new System.Drawing.Point(35, 320);
-            this.buttonMeasure.Name = "buttonMeasure";
-            this.buttonMeasure.Size = new System.Drawing.Size(120, 25);
-            this.buttonMeasure.TabIndex = 142;
-            this.buttonMeasure.Text = "Update All";
-            this.buttonMeasure.UseVisualStyleBackColor = true;
-            this.buttonMeasure.Click += new System.EventHandler(this.buttonMeasure_Click);
-            // 
-            // buttonClear
-            // 
-            this.buttonClear.Location = new System.Drawing.Point(35, 350);
-            this.buttonClear.Name = "buttonClear";
-            this.buttonClear.Size = new System.Drawing.Size(120, 25);
-            this.buttonClear.TabIndex = 143;
-            this.buttonClear.Text = "Clear Energies";
-            this.buttonClear.UseVisualStyleBackColor = true;
-            this.buttonClear.Click += new System.EventHandler(this.buttonClear_Click);
-            // 
-            // textBoxResponse
-            // 
-            this.textBoxResponse.Location = new System.Drawing.Point(160, 352);
-            this.textBoxResponse.Name = "textBoxResponse";
-            this.textBoxResponse.ReadOnly = true;
-            this.textBoxResponse.Size = new System.Drawing.Size(200, 20);
-            this.textBoxResponse.TabIndex = 144;
-            this.textBoxResponse.TabStop = false;
-            // 
-            // Widget_Energies
-            // 
-            // No font scaling: the columns are built later, in SetDevice, at these same pixel
-            // sizes, so the row labels and buttons must not be scaled away from them.
-            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.None;
-            this.Controls.Add(this.buttonMeasure);
-            this.Controls.Add(this.buttonClear);
-            this.Controls.Add(this.textBoxResponse);
-            this.Name = "Widget_Energies";
-            this.Size = new System.Drawing.Size(728, 380);
-            this.ResumeLayout(false);
-            this.PerformLayout();
-        }
-        #endregion
-
-        /// <summary>
-        /// One group box per measurement, and its text boxes by [measurement, row]. Null while no
-        /// device is set or the device reports zero measurements.
-        /// </summary>
-        protected GroupBox[] myMeasurements;
-        protected TextBox[,] myReadings;
-
         public Widget_Energies()
+            : base(new string[] { "EV", "EI", "EP", "EQ", "ES", "EPP", "EQP", "ESP", "EPN", "EQN", "ESN" })
         {
-            InitializeComponent();
-            myMeasurements = null;
-            myReadings = null;
             Name = "Energies";
+            AddCommand("buttonClear", "Clear Energies", () => myDevice.ClearEnergyAccumulators(), "Energies cleared");
         }
 
-        private void RemoveMeasurements()
-        {
-            if (myMeasurements != null)
-            {
-                for (int l = 0; l < myMeasurements.Length; l++)
-                {
-                    if (Controls.Contains(myMeasurements[l]))
-                    {
-                        Controls.Remove(myMeasurements[l]);
-                    }
-                    myMeasurements[l] = null;
-                }
-            }
-            myMeasurements = null;
-            myReadings = null;
-        }
-
-        public override void SetDevice(EMC_DEVICE lDevice)
-        {
-            base.SetDevice(lDevice);
-
-            // As in Widget_Powers: the old columns go first, so a null device or zero
-            // measurements leaves none.
-            RemoveMeasurements();
-
-            if ((myDevice != null) && (myDevice.num_of_measurements != 0))
-            {
-                int lCount = myDevice.num_of_measurements;
-                myMeasurements = new GroupBox[lCount];
-                myReadings = new TextBox[lCount, myRowNames.Length];
-
-                SuspendLayout();
-
-                // Create a column of read-only boxes per measurement
-
-                for (int l = 0; l < lCount; l++)
-                {
-                    myMeasurements[l] = new GroupBox();
-                    myMeasurements[l].SuspendLayout();
-                    for (int lRow = 0; lRow < myRowNames.Length; lRow++)
-                    {
-                        TextBox lBox = new TextBox();
-                        lBox.Font = new System.Drawing.Font("Courier New", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-                        lBox.Location = new System.Drawing.Point(6, 19 + 26 * lRow);
-                        lBox.Name = "textBoxGet" + myRowNames[lRow];
-                        lBox.ReadOnly = true;
-                        lBox.Size = new System.Drawing.Size(108, 20);
-                        lBox.TabStop = false;
-                        lBox.Text = "0";
-                        lBox.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
-                        myReadings[l, lRow] = lBox;
-                        myMeasurements[l].Controls.Add(lBox);
-                    }
-                    myMeasurements[l].Size = new System.Drawing.Size(120, 19 + 26 * myRowNames.Length);
-                    // x = 35 + 125 * l; the 35 px margin keeps the row labels visible on the left.
-                    myMeasurements[l].Location = new System.Drawing.Point(35 + (myMeasurements[l].Size.Width + 5) * l, 0);
-                    myMeasurements[l].Name = String.Format("groupBoxMeasurement{0}", l);
-                    myMeasurements[l].TabIndex = l;
-                    myMeasurements[l].TabStop = false;
-                    myMeasurements[l].Text = myDevice.name_of_measurements[l];
-                    myMeasurements[l].ResumeLayout(false);
-
-                    Controls.Add(myMeasurements[l]);
-                }
-
-                // Locate the buttons below the columns; the update button spans them all
-
-                int lHeight = myMeasurements[0].Size.Height;
-                int lWidth = (myMeasurements[0].Size.Width + 5) * lCount - 5;
-                buttonMeasure.Location = new System.Drawing.Point(35, lHeight + 5);
-                buttonMeasure.Size = new System.Drawing.Size(lWidth, 25);
-                buttonClear.Location = new System.Drawing.Point(35, lHeight + 35);
-                textBoxResponse.Location = new System.Drawing.Point(160, lHeight + 37);
-                this.Size = new System.Drawing.Size(Math.Max(35 + lWidth, 365), lHeight + 65);
-
-                ResumeLayout(false);
-
-                // Takes a first reading as soon as the columns exist.
-                Measure();
-            }
-        }
-
-        /// <summary>
-        /// Whether the device gives this row for this measurement.
-        /// </summary>
-        private bool Supports(int lRow, int lPhase)
+        protected override bool Supports(int lRow, int lPhase)
         {
             switch (lRow)
             {
@@ -217,7 +33,7 @@ namespace WELRATRA
             }
         }
 
-        private double Read(int lRow, int lPhase)
+        protected override double Read(int lRow, int lPhase)
         {
             switch (lRow)
             {
@@ -232,62 +48,6 @@ namespace WELRATRA
                 case 8: return myDevice.GetEPN(lPhase);
                 case 9: return myDevice.GetEQN(lPhase);
                 default: return myDevice.GetESN(lPhase);
-            }
-        }
-
-        public void Measure()
-        {
-            if (myReadings != null)
-            {
-                // Runs on the UI thread; Refresh shows "Updating..." while the reads block.
-                buttonMeasure.Text = "Updating...";
-                buttonMeasure.Enabled = false;
-                buttonMeasure.Refresh();
-                for (int l = 0; l < myReadings.GetLength(0); l++)
-                {
-                    for (int lRow = 0; lRow < myRowNames.Length; lRow++)
-                    {
-                        // An unsupported reading shows "NA" rather than an earlier value.
-                        if (Supports(lRow, l))
-                        {
-                            myReadings[l, lRow].Text = String.Format("{0}", Read(lRow, l));
-                        }
-                        else
-                        {
-                            myReadings[l, lRow].Text = String.Format("NA");
-                        }
-                    }
-                }
-                buttonMeasure.Text = "Update All";
-                buttonMeasure.Enabled = true;
-            }
-        }
-
-        private void buttonMeasure_Click(object sender, EventArgs e)
-        {
-            // A disabled button ignores the click, so no second update starts while one runs.
-            if (buttonMeasure.Enabled)
-            {
-                Measure();
-            }
-        }
-
-        private void buttonClear_Click(object sender, EventArgs e)
-        {
-            if (myDevice != null)
-            {
-                textBoxResponse.Text = "";
-                textBoxResponse.Refresh();
-                if (myDevice.ClearEnergyAccumulators())
-                {
-                    textBoxResponse.Text = "PASS: Energies cleared";
-                }
-                else
-                {
-                    textBoxResponse.Text = "FAIL";
-                }
-                // Shows the accumulators as they are after the clear.
-                Measure();
             }
         }
     }

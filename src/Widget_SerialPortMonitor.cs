@@ -99,7 +99,10 @@ namespace WELRATRA
 
         private void timerMonitor_Tick(object sender, EventArgs e)
         {
-            // ReadExistingMonitor empties the device's log, so each piece is appended once.
+            // Takes in what the board sent since the last look (Mono's SerialPort raises no
+            // DataReceived); ReadExistingMonitor empties the device's log, so each piece is
+            // appended once.
+            ((EMC_DEVICE_COM)myDevice).CheckConnectionForData();
             string lText = ((EMC_DEVICE_COM)myDevice).ReadExistingMonitor();
             if (lText.Length > 0)
             {
