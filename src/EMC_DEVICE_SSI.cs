@@ -1536,6 +1536,7 @@ namespace WELRATRA
             name_of_measurements[3] = "Total";
             COMMAND_ADDR = 0;
             SetID("NORTHWIND MAX78630+PPM");
+            WordSize = 3;
             LFSCALE = 1.52587890625000000000e-005;
             TSCALE = 1.0;
             CFSCALE = 1.52587890625000000000e-005;

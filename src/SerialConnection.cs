@@ -1,5 +1,6 @@
 using System;
 using System.IO.Ports;
+using System.Threading;
 
 namespace MELLENEX
 {
@@ -13,6 +14,16 @@ namespace MELLENEX
 
         // raised after a successful open
         public event EventHandler Opened;
+
+        // Mono's SerialPort raises no DataReceived, so this one is raised from a timer, while the
+        // port is open and bytes wait, for whoever subscribes to the connection's DataReceived
+        public new event SerialDataReceivedEventHandler DataReceived;
+
+        // how often the port is looked at for waiting bytes, in ms
+        private const int DATA_CHECK_PERIOD = 10;
+        private Timer myDataTimer;
+        // 1 while a tick raises the event, so a slow subscriber is not entered twice
+        private int myDataRaising;
 
         public SerialConnection()
             : base()
@@ -55,6 +66,10 @@ namespace MELLENEX
             {
                 Open();
             }
+            if (myDataTimer == null)
+            {
+                myDataTimer = new Timer(CheckForData, null, DATA_CHECK_PERIOD, DATA_CHECK_PERIOD);
+            }
             if (Opened != null)
             {
                 Opened(this, EventArgs.Empty);
@@ -63,9 +78,33 @@ namespace MELLENEX
 
         public void Disconnect()
         {
+            if (myDataTimer != null)
+            {
+                myDataTimer.Dispose();
+                myDataTimer = null;
+            }
             if (IsOpen)
             {
                 Close();
+            }
+        }
+
+        private void CheckForData(object lState)
+        {
+            if (Interlocked.Exchange(ref myDataRaising, 1) == 1) return;
+            try
+            {
+                SerialDataReceivedEventHandler lHandler = DataReceived;
+                // SerialDataReceivedEventArgs cannot be made outside the framework
+                if (lHandler != null && IsOpen && BytesToRead > 0)
+                {
+                    lHandler(this, null);
+                }
+            }
+            catch { }   // the port closed between the look and the read
+            finally
+            {
+                myDataRaising = 0;
             }
         }
 

@@ -99,10 +99,7 @@ namespace WELRATRA
 
         private void timerMonitor_Tick(object sender, EventArgs e)
         {
-            // Takes in what the board sent since the last look (Mono's SerialPort raises no
-            // DataReceived); ReadExistingMonitor empties the device's log, so each piece is
-            // appended once.
-            ((EMC_DEVICE_COM)myDevice).CheckConnectionForData();
+            // ReadExistingMonitor empties the device's log, so each piece is appended once.
             string lText = ((EMC_DEVICE_COM)myDevice).ReadExistingMonitor();
             if (lText.Length > 0)
             {

@@ -41,7 +41,7 @@ namespace WELRATRA
 
             PF_ADDR[0] = 0x0026;
             PF_ADDR[1] = 0x0006;
-            PF_ADDR[2] = 0x0010;
+            PF_ADDR[2] = 0x0016;
         }
         
         /// <summary>

@@ -132,6 +132,9 @@ namespace WELRATRA.Tests
                 Assert.Equal(1151.0, lOmu.GetS(0));
                 Assert.Equal(20.0, lOmu.GetQ(0));
                 Assert.Equal(0.95, lOmu.GetPF(0));
+                // the third PF is register 0x16, not T's 0x10
+                Assert.True(lOmu.SetRegister(0x16, 0.9));
+                Assert.Equal(0.9, lOmu.GetPF(2));
                 // T is held as an offset from 22
                 Assert.Equal(25.0, lOmu.GetT());
 
@@ -193,8 +196,8 @@ namespace WELRATRA.Tests
                     Assert.Equal(EMC_DEVICE_COM.AUTOREPORT, lCli.SetConnectionState(EMC_DEVICE_COM.AUTOREPORT));
                     // the state already requested: no second toggle
                     Assert.Equal(EMC_DEVICE_COM.AUTOREPORT, lCli.SetConnectionState(EMC_DEVICE_COM.AUTOREPORT));
+                    // no poll: the connection's DataReceived fills the auto-report queue
                     Thread.Sleep(300);
-                    lCli.CheckConnectionForData();
                     string lReports = lCli.ReadExistingLineAuto();
                     // "1F\r\n" in hex
                     Assert.Contains("31460D0A", lReports);

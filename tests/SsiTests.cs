@@ -190,15 +190,17 @@ namespace WELRATRA.Tests
         }
 
         [Fact]
-        public void PpmReadsItsFundamentalsAndHarmonicsRaw()
+        public void PpmReadsESCALEInWordsAndItsFundamentalsAndHarmonicsRaw()
         {
-            using (Board lBoard = new Board(true, "522=4000", "519=3600", "159=0x200000", "162=0x123456",
-                "168=0x000102", "252=0x000321", "372=0xFFFFFF", "297=0x654321", "174=0x11", "258=0x22",
-                "387=0x33", "300=0x44"))
+            using (Board lBoard = new Board(true, "522=4000", "519=3600", "411=0", "412=100", "414=200",
+                "159=0x200000", "162=0x123456", "168=0x000102", "252=0x000321", "372=0xFFFFFF",
+                "297=0x654321", "174=0x11", "258=0x22", "387=0x33", "300=0x44"))
             {
                 EMC_DEVICE_SSI_78630_PPM lDevice = Connected(new EMC_DEVICE_SSI_78630_PPM(), lBoard);
                 // the fourth measurement is the total
                 Assert.Equal(0x200000 * 4000.0 / 8388608.0, lDevice.GetV(3));
+                // ESCALE's second word is a word (3 bytes) on, at 414
+                Assert.Equal(400.0, lDevice.GetESCALE());
                 Assert.Equal((double)0x123456, lDevice.GetFV(0));
                 Assert.Equal((double)0x000102, lDevice.GetFV(2));
                 Assert.Equal((double)0x000321, lDevice.GetFI(1));
