@@ -141,8 +141,8 @@ namespace WELRATRA
 
                 if (GetRegister24(addr, ref retu) == false)
                     return 0;
-                // The raw value is cast straight to int, not through ToInt24 as T, LF and PF are.
-                // Raw 230000 gives 230.0 V.
+                // The raw value is cast straight to int, not through ToInt24 as T, LF, PF, P and Q
+                // are. Raw 230000 gives 230.0 V.
                 retval = (double)((int)retu) / (double)(VSCALE);
 
                 return (retval);
@@ -177,7 +177,7 @@ namespace WELRATRA
 
                 if (GetRegister24(addr, ref retu) == false)
                     return 0;
-                retval = (double)((int)retu) / (double)(PSCALE);
+                retval = (double)ToInt24(retu) / (double)(PSCALE);
 
                 return (retval);
             }
@@ -195,7 +195,7 @@ namespace WELRATRA
                 if (GetRegister24(addr, ref retu) == false)
                     return 0;
                 // Q and S share PSCALE with P.
-                retval = (double)((int)retu) / (double)(PSCALE);
+                retval = (double)ToInt24(retu) / (double)(PSCALE);
 
 
                 return (retval);

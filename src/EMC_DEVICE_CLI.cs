@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Windows.Forms;
 
 namespace WELRATRA
@@ -242,7 +243,7 @@ namespace WELRATRA
                     }
                     else
                     {
-                        data = Convert.ToDouble(lines[1]);
+                        data = Convert.ToDouble(lines[1], CultureInfo.InvariantCulture);
                         success = true;
                     }
                 }
@@ -267,11 +268,11 @@ namespace WELRATRA
             // "0.###" format rounds to three decimals, so 1.23456 is sent as "+1.235".
             if (data < 0)
             {
-                cmd = string.Format("){0:X0}={1:0.###}", address, data) + myEOL;
+                cmd = string.Format(CultureInfo.InvariantCulture, "){0:X0}={1:0.###}", address, data) + myEOL;
             }
             else
             {
-                cmd = string.Format("){0:X0}=+{1:0.###}", address, data) + myEOL;
+                cmd = string.Format(CultureInfo.InvariantCulture, "){0:X0}=+{1:0.###}", address, data) + myEOL;
             }
 
             if (!IsOpen) return false;
@@ -307,15 +308,15 @@ namespace WELRATRA
 
         /// <summary>
         /// Order matters: the engine is stopped (CE0) before both flash saves and restarted (CE1)
-        /// only after them. If any step fails the method returns at once, which can leave the
-        /// engine disabled.
+        /// only after them. If any step fails the method returns at once, restarting the engine
+        /// first when a save failed.
         /// </summary>
         public virtual bool SaveFlashParameters()
         {
 
             if (!DisableCE()) return false;
-            if (!SaveFlashCE()) return false;
-            if (!SaveFlashCPU()) return false;
+            if (!SaveFlashCE()) { EnableCE(); return false; }
+            if (!SaveFlashCPU()) { EnableCE(); return false; }
             if (!EnableCE()) return false;
 
             return true;
@@ -343,10 +344,10 @@ namespace WELRATRA
             {
                 while (!success && retry_count <= retries_allowed)
                 {
-                    // Each attempt starts as a success and is cleared by a read exception or a bad
-                    // echo. If 255 characters arrive without a '>', the attempt still counts as a
-                    // success.
-                    success = true;
+                    // Each attempt counts as a success only once a '>' arrives, and is cleared by
+                    // a read exception or a bad echo. If 255 characters arrive without a '>', the
+                    // attempt fails.
+                    success = false;
                     retry_count++;
                     ret = "";
                     ClearConnection();
@@ -369,6 +370,7 @@ namespace WELRATRA
                         // on each pass, so i always indexes the newest character.
                         if (ret[i] == '>')
                         {
+                            success = true;
                             string[] lines = ret.Split('\n');
                             lines[0] = lines[0].Trim();
                             // This requires at least two lines before the prompt. A one-line reply
@@ -407,7 +409,7 @@ namespace WELRATRA
 
                 while (!success && retry_count <= retries_allowed)
                 {
-                    success = true;
+                    success = false;
                     retry_count++;
                     ret = "";
                     ClearConnection();
@@ -428,6 +430,7 @@ namespace WELRATRA
 
                         if (ret[i] == '>')
                         {
+                            success = true;
                             string[] lines = ret.Split('\n');
                             lines[0] = lines[0].Trim();
                             lines[1] = lines[1].Trim();
@@ -462,7 +465,7 @@ namespace WELRATRA
 
                 while (!success && retry_count <= retries_allowed)
                 {
-                    success = true;
+                    success = false;
                     retry_count++;
                     ret = "";
                     ClearConnection();
@@ -483,6 +486,7 @@ namespace WELRATRA
 
                         if (ret[i] == '>')
                         {
+                            success = true;
                             string[] lines = ret.Split('\n');
                             lines[0] = lines[0].Trim();
                             lines[1] = lines[1].Trim();
@@ -518,7 +522,7 @@ namespace WELRATRA
             {
                 while (!success && retry_count <= retries_allowed)
                 {
-                    success = true;
+                    success = false;
                     retry_count++;
                     ret = "";
                     ClearConnection();
@@ -539,6 +543,7 @@ namespace WELRATRA
 
                         if (ret[i] == '>')
                         {
+                            success = true;
                             string[] lines = ret.Split('\n');
                             lines[0] = lines[0].Trim();
                             lines[1] = lines[1].Trim();
@@ -580,7 +585,7 @@ namespace WELRATRA
 
                 while (!success && retry_count <= retries_allowed)
                 {
-                    success = true;
+                    success = false;
                     retry_count++;
                     ret = "";
                     ClearConnection();
@@ -601,9 +606,9 @@ namespace WELRATRA
 
                         if (ret[i] == '>')
                         {
+                            success = true;
                             string[] lines = ret.Split('\n');
                             lines[0] = lines[0].Trim();
-                            lines[1] = lines[1].Trim();
                             // An echo mismatch marks the attempt failed, but the value on line 1
                             // is still parsed and may be written to data before the retry.
                             if (lines[0] != cmd.Trim())
@@ -613,6 +618,7 @@ namespace WELRATRA
 
                             try
                             {
+                                lines[1] = lines[1].Trim();
                                 data = Convert.ToUInt32(lines[1], 16);
 
                             }
@@ -667,7 +673,7 @@ namespace WELRATRA
 
                 while (!success && retry_count <= retries_allowed)
                 {
-                    success = true;
+                    success = false;
                     retry_count++;
                     ret = "";
                     // Write errors are not retried and propagate to the caller.
@@ -696,6 +702,7 @@ namespace WELRATRA
                         {
                             if (ret[i] == '>')
                             {
+                                success = true;
                                 string[] lines = ret.Split('\n');
                                 lines[0] = lines[0].Trim();
                                 lines[1] = lines[1].Trim();
@@ -751,7 +758,7 @@ namespace WELRATRA
                                 {
                                     return false;
                                 }
-                                data = Convert.ToDouble(lines[1]);
+                                data = Convert.ToDouble(lines[1], CultureInfo.InvariantCulture);
                                 return true;
                             }
                         }
@@ -771,9 +778,9 @@ namespace WELRATRA
             bool success = false;
 
 
-            // '+' is always prefixed, so a negative value is sent as "+-" followed by the number.
-            // Success here means only that a prompt arrived; the echo is not checked.
-            string cmd = string.Format("]{0,0:X0}=+{1:0.###}", address, data) + myEOL;
+            // As in SetRegister, positive values and zero get an explicit '+' and negatives their
+            // own '-'. Success here means only that a prompt arrived; the echo is not checked.
+            string cmd = string.Format(CultureInfo.InvariantCulture, "]{0,0:X0}={1:+0.###;-0.###}", address, data) + myEOL;
             string ret = "";
 
             lock (this)

@@ -78,10 +78,8 @@ namespace WELRATRA
 				myConnection.SetID(myID);
 			}
 			try { myConnection.Connect(PortName, Baud); }
-			catch { myConnection.Disconnect(); }
+			catch { myConnection.Disconnect(); return; }
 
-			// Runs even when Connect failed and the connection was disconnected, so detection
-			// still spends its 1.5 seconds on a closed port.
 			myID = GetType().ToString() + ":" + myConnection.GetPortName();
 			DetermineConnectionState();
 		}
@@ -98,7 +96,7 @@ namespace WELRATRA
 				myConnection.SetID(myID);
 			}
 			try{ myConnection.Connect(PortName); }
-			catch { myConnection.Disconnect(); }
+			catch { myConnection.Disconnect(); return; }
 
 			myID = GetType().ToString() + ":" + myConnection.GetPortName();
 			DetermineConnectionState();			
@@ -116,7 +114,7 @@ namespace WELRATRA
 				myConnection.SetID(myID);
 			}
 			try{ myConnection.Connect(Baud); }
-			catch { myConnection.Disconnect(); }
+			catch { myConnection.Disconnect(); return; }
 
 			myID = GetType().ToString() + ":" + myConnection.GetPortName();
 			DetermineConnectionState();
@@ -134,7 +132,7 @@ namespace WELRATRA
 				myConnection.SetID(myID);
 			}
 			try { myConnection.Connect(); }
-			catch { myConnection.Disconnect(); }
+			catch { myConnection.Disconnect(); return; }
 
 			myID = GetType().ToString() + ":" + myConnection.GetPortName();
 			DetermineConnectionState();
@@ -254,13 +252,16 @@ namespace WELRATRA
 
 			if (myConnectionState == AUTOREPORT)
 			{
-				myAutoQueue.Enqueue(ldata);
-				// Oldest bytes are dropped first, so the queue keeps only the latest
-				// MaxAutoQueueLength bytes; a value of zero or less keeps none.
-				while (myAutoQueue.Count > MaxAutoQueueLength)
+				lock (myAutoQueue)
 				{
-					//discard if getting bigger than user may want..this is for status display
-					myAutoQueue.Dequeue();
+					myAutoQueue.Enqueue(ldata);
+					// Oldest bytes are dropped first, so the queue keeps only the latest
+					// MaxAutoQueueLength bytes; a value of zero or less keeps none.
+					while (myAutoQueue.Count > MaxAutoQueueLength)
+					{
+						//discard if getting bigger than user may want..this is for status display
+						myAutoQueue.Dequeue();
+					}
 				}
 			}
 			else if (myConnectionState == INTERACTIVE || myConnectionState == BOOTLOADER)
@@ -586,7 +587,10 @@ namespace WELRATRA
 				try
 				{
 					CheckConnectionForData();
-					ldata = myAutoQueue.Dequeue();
+					lock (myAutoQueue)
+					{
+						ldata = myAutoQueue.Dequeue();
+					}
 				}
 				catch { continue; }
 				break;
@@ -609,12 +613,15 @@ namespace WELRATRA
 		{
 			try
 			{
-				if (myAutoQueue.Count > 0)
+				lock (myAutoQueue)
 				{
-					return (myAutoQueue.Dequeue());
+					if (myAutoQueue.Count > 0)
+					{
+						return (myAutoQueue.Dequeue());
+					}
+					else
+						return (-1);
 				}
-				else
-					return (-1);
 			}
 			catch { return (-1); }
 		}
@@ -648,7 +655,10 @@ namespace WELRATRA
 		public void ClearConnectionAuto()
 		{
 			CheckConnectionForData();	//prompts serialDataReceived()
-			myAutoQueue.Clear();
+			lock (myAutoQueue)
+			{
+				myAutoQueue.Clear();
+			}
 		}
 
 		public virtual string ReadExistingLineMonitor()
@@ -709,9 +719,9 @@ namespace WELRATRA
 
 		/// <summary>
 		/// Sends each line as a hex record. The first record after the start or after a restart
-		/// gets a 60000 ms response window; later records get 1000 ms. Any failed record rewinds to
-		/// the start of the file and sends it again, so a record that keeps failing repeats
-		/// forever. The result is that of the last record.
+		/// gets a 60000 ms response window; later records get 1000 ms. A failed record rewinds to
+		/// the start of the file and sends it again; when the same record fails again, the upload
+		/// stops and returns false. Otherwise the result is that of the last record.
 		/// </summary>
 		public virtual bool SendBootLoaderFile(System.IO.StreamReader lfile)
 		{
@@ -722,7 +732,7 @@ namespace WELRATRA
 					if (lfile.BaseStream.CanRead)
 					{
 						myConnectionState = BOOTLOADER;
-						int ldoneboot = 0;
+						int ldoneboot = 0, lfailedat = -1;
 						lfile.BaseStream.Position = 0;
 						bool lflashok = false;
 						while (!lfile.EndOfStream)
@@ -732,7 +742,8 @@ namespace WELRATRA
 							lflashok = this.SendHexRecord(line);
 							response_delay_max = 1000;
 							if (lflashok == true) { ldoneboot++; }
-							else { ldoneboot = 0; lfile.BaseStream.Position = 0; }
+							else if (ldoneboot == lfailedat) { return (false); }
+							else { lfailedat = ldoneboot; ldoneboot = 0; lfile.BaseStream.Position = 0; lfile.DiscardBufferedData(); }
 						}
 						return (lflashok);
 					}

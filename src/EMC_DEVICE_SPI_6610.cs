@@ -118,8 +118,8 @@ namespace WELRATRA
             {
                 UnlockFPI();
                 // Writes the erase command to paged register 74, address 1. The call then blocks,
-                // polling address 0 until the busy bit clears.
-                SetPagedRegister(74, 1, 0x570000);
+                // polling address 0 until the busy bit clears. With no link it returns false.
+                if (!SetPagedRegister(74, 1, 0x570000)) return false;
                 do { }
                 while (FlashBusy());
                 return true;
@@ -244,7 +244,7 @@ namespace WELRATRA
 
         public bool GetFlashVote(int page, int addr, ref uint data)
         {
-            return GetPagedVote(page, addr, ref data);
+            return GetPagedVote(page % 64, addr % 64, ref data);
         }
 
         public bool GetPagedVote(int addr, ref uint data)
@@ -254,7 +254,8 @@ namespace WELRATRA
 
         /// <summary>
         /// Reads the same register three times, each after its own unlock. It returns only when all
-        /// three reads match and no SPI error is flagged. There is no retry limit.
+        /// three reads match and no SPI error is flagged, or false when there is no link to read.
+        /// There is no retry limit.
         /// </summary>
         public bool GetPagedVote(int page, int addr, ref uint data)
         {
@@ -269,7 +270,7 @@ namespace WELRATRA
                 while ((readval[0] != readval[1]) || (readval[0] != readval[2]))
                 {
                     UnlockFPI();
-                    GetPagedRegister(page, addr, ref readval[0]);
+                    if (!GetPagedRegister(page, addr, ref readval[0])) return false;
                     UnlockFPI();
                     GetPagedRegister(page, addr, ref readval[1]);
                     UnlockFPI();
@@ -281,8 +282,8 @@ namespace WELRATRA
                         readval[2] = 2;
                     }
                 }
-                // data is assigned only after the reads agree. The result is always true, and
-                // failures surface as exceptions.
+                // data is assigned only after the reads agree. Other failures surface as
+                // exceptions.
                 data = readval[0];
                 return true;
             }

@@ -915,14 +915,13 @@ namespace WELRATRA
         {
             try
             {
-                AccessCommandEraseCalibration(0);
-                AccessCommandEraseCalibration(1);
+                if (!AccessCommandEraseCalibration(0)) return false;
+                if (!AccessCommandEraseCalibration(1)) return false;
                 for (int i = 0; i < image.GetLength(0); i++)
                 {
-                    SetFlash16(i, image[i]);
+                    if (!SetFlash16(i, image[i])) return false;
                 }
-                AccessCommandRunCode();
-                return true;
+                return AccessCommandRunCode();
             }
             catch
             {

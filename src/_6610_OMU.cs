@@ -101,7 +101,7 @@ namespace WELRATRA
                 // retry starts at 0 and the test is <=, so up to retries_allowed + 1 attempts.
                 while (!flag && retry <= retries_allowed)
                 {
-                    flag = true;
+                    flag = false;
                     retry++;
                     sData = "";
 
@@ -127,16 +127,17 @@ namespace WELRATRA
 
                         if(sData[i] == '>')
                         {
+                            flag = true;
                             // The first line must echo the request; the second holds the value in
                             // hex.
                             string[] temp = sData.Split('\n');
 
                             temp[0] = temp[0].Trim();
-                            temp[1] = temp[1].Trim();
                             if (temp[0] != sAddr) flag = false;
 
                             try
                             {
+                                temp[1] = temp[1].Trim();
                                 data = Convert.ToUInt32(temp[1],16);
                             }
                             catch

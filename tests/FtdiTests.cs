@@ -115,6 +115,9 @@ namespace WELRATRA.Tests
             Assert.Equal(5u, lData);
             Assert.True(lDevice.FlashBusy());
             Assert.False(lDevice.SPIERR());
+            // nor do the erase and the vote wait for it
+            Assert.False(lDevice.MassErase());
+            Assert.False(lDevice.GetFlashVote(200, ref lData));
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -20,6 +21,17 @@ namespace WELRATRA.Tests
         public void Dispose()
         {
             Board.Dispose();
+        }
+    }
+
+    /// <summary>
+    /// A CLI board whose replies never reach the prompt, as while it streams reports.
+    /// </summary>
+    class StreamingCli : EMC_DEVICE_CLI
+    {
+        public override int ReadChar()
+        {
+            return 'x';
         }
     }
 
@@ -60,6 +72,20 @@ namespace WELRATRA.Tests
                 Assert.Equal(-2.5, lValue);
                 Assert.True(lCli.GetRegister32(0x31, ref lData));
                 Assert.Equal(1u, lData);
+
+                // the board's decimal point stays a point under a comma locale
+                CultureInfo lCulture = CultureInfo.CurrentCulture;
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                try
+                {
+                    Assert.True(lCli.SetRegister(0x33, 1.5));
+                    Assert.True(lCli.GetRegister(0x33, ref lValue));
+                    Assert.Equal(1.5, lValue);
+                }
+                finally
+                {
+                    CultureInfo.CurrentCulture = lCulture;
+                }
             }
             finally
             {
@@ -90,6 +116,10 @@ namespace WELRATRA.Tests
                 Assert.True(lCli.SetCE(8, 1.5));
                 Assert.True(lCli.GetCE(8, ref lValue));
                 Assert.Equal(1.5, lValue);
+                // a negative value goes out with its own sign alone
+                lCli.ClearConnectionMonitor();
+                Assert.True(lCli.SetCE(9, -2.5));
+                Assert.Contains("TX:]9=-2.5\r", lCli.ReadExistingMonitor());
             }
             finally
             {
@@ -113,6 +143,17 @@ namespace WELRATRA.Tests
             finally
             {
                 lCli.Disconnect();
+            }
+            // replies that never reach the prompt are no success
+            StreamingCli lStreaming = new StreamingCli();
+            lStreaming.Connect(myPort);
+            try
+            {
+                Assert.False(lStreaming.SaveFlashParameters());
+            }
+            finally
+            {
+                lStreaming.Disconnect();
             }
         }
 
@@ -255,6 +296,14 @@ namespace WELRATRA.Tests
                 Assert.Equal(EMC_DEVICE_COM.BOOTLOADER, lDevice.GetConnectionState());
                 // each record sent once and answered 'P'
                 Assert.Equal(string.Concat(lRecords.Select(r => "\r\nTX:" + r + "\r\nRX:0x50 ")), lDevice.ReadExistingMonitor());
+
+                // a record that fails again after the restart from the first ends the upload
+                File.WriteAllLines(lPath, new[] { lRecords[0], ":020000000102FC", lRecords[2] });
+                using (StreamReader lFile = new StreamReader(lPath))
+                {
+                    Assert.False(lDevice.SendBootLoaderFile(lFile));
+                }
+                Assert.Equal(string.Concat(Enumerable.Repeat("\r\nTX:" + lRecords[0] + "\r\nRX:0x50 ", 2)), lDevice.ReadExistingMonitor());
 
                 // records the code refuses before sending: no file, bad checksum, no colon, bad length
                 Assert.False(lDevice.SendBootLoaderFile(null));

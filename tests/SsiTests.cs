@@ -128,6 +128,8 @@ namespace WELRATRA.Tests
                 Assert.True(lDevice.CodeLoaderInit());
                 Assert.Equal(0x111111u, Read24(lDevice, 0x30));
                 lDevice.Disconnect();
+                // on a closed link the loader reports its failed writes
+                Assert.False(lDevice.CodeLoaderInit());
             }
             // the plain SSI class has no command address
             Assert.False(new EMC_DEVICE_SSI().AccessCommandSaveCalibration());
@@ -248,7 +250,7 @@ namespace WELRATRA.Tests
             // the V, I and P scale registers hold 7: the fixed divisors 1000, 10000, 1000 are used
             using (Board lBoard = new Board(true, "0x11D=7", "0x120=7", "0x123=7", "0x126=1000", "0x129=100",
                 "0x12C=10", "0x12=0xFFFF38", "0x2A=6000", "0x27=0xFFFC18", "0x1B=230000", "0x1E=52000",
-                "0x21=1150000", "0x24=0x800000", "0x18=500000", "0x15=1260000"))
+                "0x21=1150000", "0x24=0x800000", "0x18=0xF85EE0", "0x15=1260000"))
             {
                 EMC_6610_APJP2BB30 lDevice = Connected(new EMC_6610_APJP2BB30(), lBoard);
                 // T and PF are signed 24 bits
@@ -258,9 +260,9 @@ namespace WELRATRA.Tests
                 Assert.Equal(230.0, lDevice.GetV(0));
                 Assert.Equal(5.2, lDevice.GetI(0), 12);
                 Assert.Equal(1150.0, lDevice.GetP(0));
-                // V, I and P are not sign extended
-                Assert.Equal(0x800000 / 1000.0, lDevice.GetP(1));
-                Assert.Equal(500.0, lDevice.GetQ(0));
+                // P and Q are signed 24 bits too
+                Assert.Equal(-0x800000 / 1000.0, lDevice.GetP(1));
+                Assert.Equal(-500.0, lDevice.GetQ(0));
                 Assert.Equal(1260.0, lDevice.GetS(0));
                 lDevice.Disconnect();
             }
