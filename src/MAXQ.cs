@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using System.IO.Ports;
+using System.Globalization;
 
 using WELREVEX_BASE;
 
@@ -243,14 +244,15 @@ namespace WELRATRA
 
 		public virtual void OpenOutputFile(string filename)
 		{
-			// Opening a new file replaces myStream without closing any writer that was already
-			// open. AutoFlush makes sure each logged call reaches the disk right away.
+			// A writer that is already open is closed first (a script with its closing braces).
+			// AutoFlush makes sure each logged call reaches the disk right away.
+			CloseScriptFile();
 			myStream = new System.IO.StreamWriter(filename);
 			myStream.AutoFlush = true;		
 			myStream_is_a_script = false;
 			if(myStream != null)
 			{
-				myStream.Write(myID + ".OpenOutputFile(\"" + filename + "\");\n");
+				myStream.Write(myID + ".OpenOutputFile(@\"" + filename + "\");\n");
 			}
 		}
 
@@ -291,6 +293,7 @@ namespace WELRATRA
 			// The script header opens a class and a RunScript method whose parameter is named
 			// after the current ID. Logged calls like "myDevice.GetV();" then compile as
 			// statements inside that method. CloseScriptFile adds the closing braces.
+			CloseScriptFile();
 			myStream = new System.IO.StreamWriter(filename);
 			myStream.AutoFlush = true;
 			myStream_is_a_script = true;
@@ -324,14 +327,14 @@ namespace WELRATRA
 			{
 				myUtil = new WELREVEX_BASE.WELREVEX_UTIL();
 			}
-			// Any exception from running a script is swallowed, so a failing script gives no error
-			// to the caller.
 			try
 			{
 				myUtil.RunScript(this);
 			}
 			catch
-			{}
+			{
+				throw;
+			}
 		}
 
 		public virtual void Show()
@@ -386,9 +389,8 @@ namespace WELRATRA
 			{
 				if(myStream != null)
 				{
-					// cmd is written into the log without quotes, so a script replays it only if
-					// cmd is itself a valid C# expression.
-					myStream.Write(myID + String.Format(".SendString({0});\n", cmd));
+					// cmd is logged as a verbatim string, so a script replays it as it was sent.
+					myStream.Write(myID + String.Format(".SendString(@\"{0}\");\n", cmd.Replace("\"", "\"\"")));
 				}
 				if (myConnection != null && myConnection.IsOpen)
 				{
@@ -411,7 +413,7 @@ namespace WELRATRA
 			{
 				if(myStream != null)
 				{
-					myStream.Write(myID + String.Format(".SendCommandNoResponse({0});\n", cmd));
+					myStream.Write(myID + String.Format(".SendCommandNoResponse(@\"{0}\");\n", cmd.Replace("\"", "\"\"")));
 				}
 				if (myConnection != null && myConnection.IsOpen)
 				{
@@ -451,7 +453,7 @@ namespace WELRATRA
 			{
 				if(myStream != null)
 				{
-					myStream.Write(myID + String.Format(".SendCommandGetResponse({0});\n", cmd));
+					myStream.Write(myID + String.Format(".SendCommandGetResponse(@\"{0}\");\n", cmd.Replace("\"", "\"\"")));
 				}
 				if (myConnection != null && myConnection.IsOpen)
 				{
@@ -513,7 +515,7 @@ namespace WELRATRA
 				if(myStream != null)
 				{
 					// The value of data before the read is logged, not the value that is read.
-					myStream.Write(myID + string.Format(".GetRegister(0x{0,3:X3}/*{1}*/,\t0x{2,8:X8}/*{3}*/);\n", address, address, data, data));
+					myStream.Write(string.Format("{{ uint data = 0x{0,8:X8}/*{1}*/; ", data, data) + myID + string.Format(".GetRegister(0x{0,3:X3}/*{1}*/,\tref data); }}\n", address, address));
 				}
 			}
 			catch
@@ -536,10 +538,10 @@ namespace WELRATRA
 					// attempt.
 					while ((success == false) &&(retries <= retries_allowed))
 					{
-						// Each attempt starts out as successful, and any check that fails clears
-						// the flag again. If 255 characters arrive without a '>', the attempt is
-						// still counted as successful and data is left unchanged.
-						success = true;
+						// Each attempt counts as successful only once a '>' arrives, and any check
+						// that fails clears the flag again. If 255 characters arrive without a
+						// '>', the attempt fails and data is left unchanged.
+						success = false;
 						retries++;
 						temp = "";
 						myConnection.ClearConnection();
@@ -563,14 +565,13 @@ namespace WELRATRA
 							}
 							// Only the character just read is tested, so the reply is parsed as
 							// soon as the first '>' arrives. A reply with no '\n' before '>'
-							// leaves Split with one element, and Split[1] then throws
-							// IndexOutOfRangeException, which the outer catch rethrows instead of
-							// retrying.
+							// leaves Split with one element, and Split[1] then fails the parse
+							// below, so the read is tried again.
 							if(temp[i] == '>')
 							{
+								success = true;
 								Split = temp.Split('\n');
 								Split[0] = Split[0].Trim();
-								Split[1] = Split[1].Trim();
 								// A first line that differs from the command marks the attempt as
 								// failed, but the value is still parsed and stored in data. On a
 								// later failure the caller may therefore see data changed even
@@ -581,6 +582,7 @@ namespace WELRATRA
 								}
 								try
 								{
+									Split[1] = Split[1].Trim();
 									data = Convert.ToUInt32(Split[1], 16);
 								}
 								catch
@@ -667,7 +669,7 @@ namespace WELRATRA
 			{
                 if(myStream != null)
 				{
-					myStream.Write(myID + string.Format(".GetRegister(0x{0,3:X3}/*{1}*/,\t ref data);\n", address, address));
+					myStream.Write(string.Format(CultureInfo.InvariantCulture, "{{ double data = {0}; ", data) + myID + string.Format(".GetRegister(0x{0,3:X3}/*{1}*/,\tref data); }}\n", address, address));
 				}
 			}
 			catch
@@ -687,7 +689,7 @@ namespace WELRATRA
 				{
 					while ((success == false) &&(retries <= this.retries_allowed))
 					{
-						success = true;
+						success = false;
 						retries++;
 						temp = "";
 						myConnection.ClearConnection();
@@ -708,16 +710,17 @@ namespace WELRATRA
 							
 							if(temp[i] == '>')
 							{
+								success = true;
 								Split = temp.Split('\n');
 								Split[0] = Split[0].Trim();
-								Split[1] = Split[1].Trim();
 								if(Split[0] != cmd)
 								{
 									success = false;
 								}
 								try
 								{
-									data = Convert.ToDouble(Split[1]);
+									Split[1] = Split[1].Trim();
+									data = Convert.ToDouble(Split[1], CultureInfo.InvariantCulture);
 								}
 								catch
 								{
@@ -747,18 +750,18 @@ namespace WELRATRA
 			// and -0.1234 gives ")1A4=-0.123".
 			if (data < 0)
 			{
-				cmd = (")" + string.Format("{0,0:X0}", address) + "="  + string.Format("{0:0.###}", data) + myEOL);
+				cmd = (")" + string.Format("{0,0:X0}", address) + "="  + string.Format(CultureInfo.InvariantCulture, "{0:0.###}", data) + myEOL);
 			}	
 			else
 			{
-				cmd = (")" + string.Format("{0,0:X0}", address) + "=+"  + string.Format("{0:0.###}", data) + myEOL);
+				cmd = (")" + string.Format("{0,0:X0}", address) + "=+"  + string.Format(CultureInfo.InvariantCulture, "{0:0.###}", data) + myEOL);
 			}
 
 			try
 			{
 				if(myStream != null )
 				{
-					myStream.Write(myID + string.Format(".SetRegister(0x{0,3:X3}/*{1}*/,\t{2});\n", address, address, data));
+					myStream.Write(myID + string.Format(CultureInfo.InvariantCulture, ".SetRegister(0x{0,3:X3}/*{1}*/,\t{2});\n", address, address, data));
 				}
 
 				if (myConnection != null &&
@@ -806,7 +809,7 @@ namespace WELRATRA
 			{
 				if(myStream != null)
 				{
-					myStream.Write(myID + string.Format(".GetCE(0x{0,3:X3}/*{1}*/,\t0x{2,8:X8}/*{3}*/);\n", address, address, data, data));
+					myStream.Write(string.Format("{{ uint data = 0x{0,8:X8}/*{1}*/; ", data, data) + myID + string.Format(".GetCE(0x{0,3:X3}/*{1}*/,\tref data); }}\n", address, address));
 				}
 				if (myConnection != null &&
 					myConnection.IsOpen == true)
@@ -908,7 +911,7 @@ namespace WELRATRA
 			{
 				if(myStream != null)
 				{
-					myStream.Write(myID + string.Format(".GetCE(0x{0,3:X3}/*{1}*/,\t{2});\n", address, address, data));
+					myStream.Write(string.Format(CultureInfo.InvariantCulture, "{{ double data = {0}; ", data) + myID + string.Format(".GetCE(0x{0,3:X3}/*{1}*/,\tref data); }}\n", address, address));
 				}
 				if (myConnection != null &&
 					myConnection.IsOpen == true)
@@ -930,7 +933,7 @@ namespace WELRATRA
 								{
 									return false;
 								}
-								data = Convert.ToDouble(Split[1]);
+								data = Convert.ToDouble(Split[1], CultureInfo.InvariantCulture);
 								return true;
 							}
 						}
@@ -952,16 +955,15 @@ namespace WELRATRA
 			bool success = false;
 			string cmd = "";
 			string temp = "";
-			// Here "+" is always added, so a negative value becomes "=+-" followed by the number,
-			// e.g. -1 gives "[1A4=+-1". This differs from SetRegister(int, double), which leaves
-			// out the "+" for negative values.
-			cmd = ("[" + string.Format("{0,0:X0}", address) + "=+" + string.Format("{0:0.###}", data) + myEOL);
+			// As in SetRegister(int, double), non-negative values get an explicit "+" and negative
+			// values keep their "-", e.g. -1 gives "[1A4=-1".
+			cmd = ("[" + string.Format("{0,0:X0}", address) + "=" + string.Format(CultureInfo.InvariantCulture, "{0:+0.###;-0.###}", data) + myEOL);
 
 			try
 			{
 				if(myStream != null)
 				{
-					myStream.Write(myID + string.Format(".SetCE(0x{0,3:X3}/*{1}*/,\t{2});\n", address, address, data));
+					myStream.Write(myID + string.Format(CultureInfo.InvariantCulture, ".SetCE(0x{0,3:X3}/*{1}*/,\t{2});\n", address, address, data));
 				}
 				if (myConnection != null &&
 					myConnection.IsOpen == true)
@@ -1092,10 +1094,8 @@ namespace WELRATRA
 				int address = PF_ADDR[phase];
 				if(myStream != null)
 				{
-					// The log records only ".GetPF();" and drops phase, so replaying a script
-					// always uses phase 0. The other per-phase getters below log their calls the
-					// same way.
-					myStream.Write(myID + ".GetPF();\n");
+					// The log records the phase, as do the other per-phase getters below.
+					myStream.Write(myID + string.Format(".GetPF({0});\n", phase));
 				}
 				if(!GetRegister(address, ref retu))
 				{
@@ -1137,7 +1137,7 @@ namespace WELRATRA
 				int address = V_ADDR[phase];
 				if(myStream != null)
 				{
-					myStream.Write(myID + ".GetV();\n");
+					myStream.Write(myID + string.Format(".GetV({0});\n", phase));
 				}
 				if(!GetRegister(address, ref retu))
 				{	
@@ -1180,7 +1180,7 @@ namespace WELRATRA
 				int address = I_ADDR[phase];
 				if(myStream != null)
 				{
-					myStream.Write(myID + ".GetI();\n");
+					myStream.Write(myID + string.Format(".GetI({0});\n", phase));
 				}
 				if(!GetRegister(address, ref retu))
 				{	
@@ -1223,7 +1223,7 @@ namespace WELRATRA
 				int address = P_ADDR[phase];
 				if(myStream != null)
 				{
-					myStream.Write(myID + ".GetP();\n");
+					myStream.Write(myID + string.Format(".GetP({0});\n", phase));
 				}
 				if(!GetRegister(address, ref retu))
 				{
@@ -1265,7 +1265,7 @@ namespace WELRATRA
 				int address = Q_ADDR[phase];
 				if(myStream != null)
 				{
-					myStream.Write(myID + ".GetQ();\n");
+					myStream.Write(myID + string.Format(".GetQ({0});\n", phase));
 				}
 				if(!GetRegister(address, ref retu))
 				{
@@ -1307,7 +1307,7 @@ namespace WELRATRA
 				int address = S_ADDR[phase];
 				if(myStream != null)
 				{
-					myStream.Write(myID + ".GetS();\n");
+					myStream.Write(myID + string.Format(".GetS({0});\n", phase));
 				}
 				if(!GetRegister(address, ref retu))
 				{
@@ -1348,7 +1348,7 @@ namespace WELRATRA
 				int address = HV_ADDR[phase];
 				if(myStream != null)
 				{
-					myStream.Write(myID + ".GetHV();\n");
+					myStream.Write(myID + string.Format(".GetHV({0});\n", phase));
 				}
 				if(!GetRegister(address, ref retu))
 				{	
@@ -1389,7 +1389,7 @@ namespace WELRATRA
 				int address = HI_ADDR[phase];
 				if(myStream != null)
 				{
-					myStream.Write(myID + ".GetHI();\n");
+					myStream.Write(myID + string.Format(".GetHI({0});\n", phase));
 				}
 				if(!GetRegister(address, ref retu))
 				{	
@@ -1430,7 +1430,7 @@ namespace WELRATRA
 				int address = HP_ADDR[phase];
 				if(myStream != null)
 				{
-					myStream.Write(myID + ".GetHP();\n");
+					myStream.Write(myID + string.Format(".GetHP({0});\n", phase));
 				}
 				if(!GetRegister(address, ref retu))
 				{	
@@ -1471,7 +1471,7 @@ namespace WELRATRA
 				int address = HQ_ADDR[phase];
 				if(myStream != null)
 				{
-					myStream.Write(myID + ".GetHQ();\n");
+					myStream.Write(myID + string.Format(".GetHQ({0});\n", phase));
 				}
 				if(!GetRegister(address, ref retu))
 				{	
@@ -1512,7 +1512,7 @@ namespace WELRATRA
 				int address = HS_ADDR[phase];
 				if(myStream != null)
 				{
-					myStream.Write(myID + ".GetHS();\n");
+					myStream.Write(myID + string.Format(".GetHS({0});\n", phase));
 				}
 				if(!GetRegister(address, ref retu))
 				{	
@@ -1552,7 +1552,7 @@ namespace WELRATRA
 				int address = FV_ADDR[phase];
 				if(myStream != null)
 				{
-					myStream.Write(myID + ".GetFV();\n");
+					myStream.Write(myID + string.Format(".GetFV({0});\n", phase));
 				}
 				if(!GetRegister(address, ref retu))
 				{	
@@ -1593,7 +1593,7 @@ namespace WELRATRA
 				int address = FI_ADDR[phase];
 				if(myStream != null)
 				{
-					myStream.Write(myID + ".GetFI();\n");
+					myStream.Write(myID + string.Format(".GetFI({0});\n", phase));
 				}
 				if(!GetRegister(address, ref retu))
 				{	
@@ -1634,7 +1634,7 @@ namespace WELRATRA
 				int address = FP_ADDR[phase];
 				if(myStream != null)
 				{
-					myStream.Write(myID + ".GetFP();\n");
+					myStream.Write(myID + string.Format(".GetFP({0});\n", phase));
 				}
 				if(!GetRegister(address, ref retu))
 				{	
@@ -1675,7 +1675,7 @@ namespace WELRATRA
 				int address = FQ_ADDR[phase];
 				if(myStream != null)
 				{
-					myStream.Write(myID + ".GetFQ();\n");
+					myStream.Write(myID + string.Format(".GetFQ({0});\n", phase));
 				}
 				if(!GetRegister(address, ref retu))
 				{	
@@ -1716,7 +1716,7 @@ namespace WELRATRA
 				int address = FS_ADDR[phase];
 				if(myStream != null)
 				{
-					myStream.Write(myID + ".GetFS();\n");
+					myStream.Write(myID + string.Format(".GetFS({0});\n", phase));
 				}
 				if(!GetRegister(address, ref retu))
 				{	
@@ -1757,7 +1757,7 @@ namespace WELRATRA
 				int address = EV_ADDR[phase];
 				if(myStream != null)
 				{
-					myStream.Write(myID + ".GetEV();\n");
+					myStream.Write(myID + string.Format(".GetEV({0});\n", phase));
 				}
 				if(!GetRegister(address, ref retu))
 				{	
@@ -1799,7 +1799,7 @@ namespace WELRATRA
 				int address = EI_ADDR[phase];
 				if(myStream != null)
 				{
-					myStream.Write(myID + ".GetEI();\n");
+					myStream.Write(myID + string.Format(".GetEI({0});\n", phase));
 				}
 				if(!GetRegister(address, ref retu))
 				{
@@ -1841,7 +1841,7 @@ namespace WELRATRA
 				int address = EP_ADDR[phase];
 				if(myStream != null)
 				{
-					myStream.Write(myID + ".GetEP();\n");
+					myStream.Write(myID + string.Format(".GetEP({0});\n", phase));
 				}
 				if(!GetRegister(address, ref retu))
 				{	
@@ -1881,7 +1881,7 @@ namespace WELRATRA
 				int address = EQ_ADDR[phase];
 				if(myStream != null)
 				{
-					myStream.Write(myID + ".GetEQ();\n");
+					myStream.Write(myID + string.Format(".GetEQ({0});\n", phase));
 				}
 				if(!GetRegister(address, ref retu))
 				{
@@ -1921,7 +1921,7 @@ namespace WELRATRA
 				int address = ES_ADDR[phase];
 				if(myStream != null)
 				{
-					myStream.Write(myID + ".GetES();\n");
+					myStream.Write(myID + string.Format(".GetES({0});\n", phase));
 				}
 				if(!GetRegister(address, ref retu))
 				{

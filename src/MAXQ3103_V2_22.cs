@@ -132,6 +132,8 @@ namespace WELRATRA
         
         public void OpenOutputFile(string filename)
         {
+            // A file that is still open is closed first, a script with its closing braces.
+            CloseOutputFile();
             myStream = new System.IO.StreamWriter(filename);
             // AutoFlush puts each recorded call on disk at once, so the file keeps everything up
             // to a crash.
@@ -176,6 +178,7 @@ namespace WELRATRA
 
         public void OpenScriptFile(string filename)
         {
+            CloseOutputFile();
             myStream = new System.IO.StreamWriter(filename);
             myStream.AutoFlush = true;
 
@@ -212,13 +215,13 @@ namespace WELRATRA
                 myUtil = new WELREVEX_BASE.WELREVEX_UTIL();
             }
 
-            // Any exception from the script run is swallowed here.
             try
             {
                 myUtil.RunScript(this);
             }
             catch
             {
+                throw;
             }
         }
 
@@ -387,14 +390,15 @@ namespace WELRATRA
         public bool GetRegister(int address, ref uint data)
         {
             // getRegister4 either returns true or throws, so a failed read leaves no log line.
-            // Logging after the read lets the line record the value actually read.
+            // Logging after the read lets the line record the value actually read, in the
+            // variable that the logged call reads into.
             bool status = getRegister4(address, ref data);
 
             if (myStream != null)
             {
-                myStream.Write(myID +
-                    string.Format(".GetRegister(0x{0,3:X3}/*{1}*/,\t0x{2,8:X8}/*{3}*/);\n",
-                        address, address, data, data));
+                myStream.Write(string.Format("{{ uint data = 0x{0,8:X8}/*{1}*/; ", data, data) + myID +
+                    string.Format(".GetRegister(0x{0,3:X3}/*{1}*/,\tref data); }}\n",
+                        address, address));
             }
             return status;
         }

@@ -477,7 +477,14 @@ namespace WELRATRA
 
         private void runScriptToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            myDevice.RunScript();
+            try
+            {
+                myDevice.RunScript();
+            }
+            catch (Exception ex)
+            {
+                textBoxResponse.Text = "FAIL: " + ex.GetBaseException().Message;
+            }
         }
         #endregion
     }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using WELREVEX_BASE;
 using Xunit;
@@ -52,6 +53,19 @@ namespace WELRATRA.Tests
                 Assert.Equal(0xABCDu, lData);
                 Assert.True(lDevice.GetRegister(0x12, ref lValue));
                 Assert.Equal(-2.5, lValue);
+                // the board's decimal point stays a point under a comma locale
+                CultureInfo lCulture = CultureInfo.CurrentCulture;
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                try
+                {
+                    Assert.True(lDevice.SetRegister(0x13, 1.5));
+                    Assert.True(lDevice.GetRegister(0x13, ref lValue));
+                    Assert.Equal(1.5, lValue);
+                }
+                finally
+                {
+                    CultureInfo.CurrentCulture = lCulture;
+                }
 
                 // CE registers: the MAXQ writes '['
                 Assert.True(lDevice.GetCE(0x20, ref lSigned));
@@ -133,13 +147,13 @@ namespace WELRATRA.Tests
                 Assert.Equal(0x12u, lData);
                 Assert.Equal(new[]
                 {
-                    "myDevice.OpenOutputFile(\"" + lLog + "\");",
+                    "myDevice.OpenOutputFile(@\"" + lLog + "\");",
                     "myDevice.SetRegister(0x023/*35*/,\t0x00000012/*18*/);",
-                    "myDevice.GetRegister(0x023/*35*/,\t0x00000000/*0*/);",
+                    "{ uint data = 0x00000000/*0*/; myDevice.GetRegister(0x023/*35*/,\tref data); }",
                     "myDevice.SetCE(0x024/*36*/,\t1.5);",
-                    "myDevice.GetV();",
-                    "myDevice.GetRegister(0x000/*0*/,\t0x00000000/*0*/);",
-                    "myDevice.GetRegister(0x000/*0*/,\t ref data);",
+                    "myDevice.GetV(0);",
+                    "{ uint data = 0x00000000/*0*/; myDevice.GetRegister(0x000/*0*/,\tref data); }",
+                    "{ double data = 0; myDevice.GetRegister(0x000/*0*/,\tref data); }",
                     "myDevice.CloseOutputFile();",
                     ""
                 }, File.ReadAllText(lLog).Split('\n'));
@@ -170,7 +184,7 @@ namespace WELRATRA.Tests
                 {
                     "myMAXQ3103_V2_22.Connect();",
                     "myMAXQ3103_V2_22.SetRegister(0x3A4/*932*/,\t0x00167600/*1472000*/);",
-                    "myMAXQ3103_V2_22.GetRegister(0x3A4/*932*/,\t0x00167600/*1472000*/);",
+                    "{ uint data = 0x00167600/*1472000*/; myMAXQ3103_V2_22.GetRegister(0x3A4/*932*/,\tref data); }",
                     "myMAXQ3103_V2_22.GetI(1);",
                     "myMAXQ3103_V2_22.Disconnect();",
                     ""
@@ -194,6 +208,8 @@ namespace WELRATRA.Tests
                 lDevice.SetRegister(0x31, 0x55u);
                 lDevice.SetRegister(0x32, 2.5);
                 lDevice.SetCE(0x33, 0x66u);
+                uint lRead = 0;
+                lDevice.GetRegister(0x31, ref lRead);
 
                 // a script still being recorded has no closing braces: it does not compile, and
                 // none of its calls runs
@@ -239,6 +255,8 @@ namespace WELRATRA.Tests
                 lDevice.SetRegister(0x3A4, 1472000);
                 lDevice.SetRegister(0x3BC, 50000);
                 lDevice.GetV();
+                uint lRead = 0;
+                lDevice.GetRegister(0x3A4, ref lRead);
                 lDevice.Disconnect();
                 lDevice.CloseScriptFile();
                 lDevice.Connect();
@@ -274,7 +292,7 @@ namespace WELRATRA.Tests
                 lMaxq.CloseScriptFile();
                 Assert.Equal("using WELRATRA;\npublic class WelrevexScript\n{\n\tpublic static void RunScript(WELRATRA.MAXQ lMaxq)\n\t{\n\t}\n}\n",
                     File.ReadAllText(lScript));
-                Assert.Equal("lMaxq.OpenOutputFile(\"" + lLog + "\");\n", File.ReadAllText(lLog));
+                Assert.Equal("lMaxq.OpenOutputFile(@\"" + lLog + "\");\n", File.ReadAllText(lLog));
 
                 // MAXQ3103: a script closed by CloseOutputFile still gets its braces, a log none
                 MAXQ3103_V2_22 lChip = new MAXQ3103_V2_22();

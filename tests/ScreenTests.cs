@@ -515,7 +515,7 @@ namespace WELRATRA.Tests
                 string lLogged = File.ReadAllText(lLog);
                 Assert.Contains("myMAXQ3103_V2_22.SetRegister(0x3A4/*932*/,\t0x00167600/*1472000*/);\n", lLogged);
                 Assert.Contains("myMAXQ3103_V2_22.GetV();\n", lLogged);
-                Assert.Contains("myMAXQ3103_V2_22.GetRegister(0x39C/*924*/,\t0x00138800/*1280000*/);\n", lLogged);
+                Assert.Contains("{ uint data = 0x00138800/*1280000*/; myMAXQ3103_V2_22.GetRegister(0x39C/*924*/,\tref data); }\n", lLogged);
 
                 // a write recorded as a script, undone, then done again by running the script
                 AnswerFileDialog(lScript);
@@ -530,6 +530,10 @@ namespace WELRATRA.Tests
                 uint lValue = 0;
                 Assert.True(lChip.GetRegister(0x123, ref lValue));
                 Assert.Equal(0xDEADBEEFu, lValue);
+                // a log is no script: the run says why it failed
+                AnswerFileDialog(lLog);
+                Menu(lForm, "runScriptToolStripMenuItem").PerformClick();
+                Assert.StartsWith("FAIL: ", Text(lForm, "textBoxResponse"));
 
                 Menu(lForm, "disconnectToolStripMenuItem").PerformClick();
                 Assert.Equal("DISCONNECTED", Status(lForm));
