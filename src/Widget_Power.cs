@@ -35,8 +35,8 @@ namespace WELRATRA
         {
             base.SetDevice(lDevice);
 
-            // Measure reads myDevice, so it runs only after the base call.
-            Measure();
+            // SetMeasurement reads myDevice, so it runs only after the base call.
+            SetMeasurement(myLoad);
         }
 
         public void SetMeasurement(int lLoad)

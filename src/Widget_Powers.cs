@@ -181,11 +181,12 @@ namespace WELRATRA
             {
                 for (int l = 0; l < myMeasurements.Length; l++)
                 {
-                    // Each old widget is taken off the panel and dropped so a new device starts
+                    // Each old widget is taken off the panel and disposed so a new device starts
                     // with an empty row.
                     if (Controls.Contains(myMeasurements[l]))
                     {
                         Controls.Remove(myMeasurements[l]);
+                        myMeasurements[l].Dispose();
                     }
                     myMeasurements[l] = null;
                 }

@@ -121,6 +121,7 @@ namespace WELRATRA
                     if (Controls.Contains(myMeasurements[l]))
                     {
                         Controls.Remove(myMeasurements[l]);
+                        myMeasurements[l].Dispose();
                     }
                     myMeasurements[l] = null;
                 }
