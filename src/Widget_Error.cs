@@ -40,10 +40,9 @@ namespace WELRATRA
             dateTimePicker1.Value = myDevice.GetErrorTime(); 
             textBoxErrorText.Text = myDevice.GetErrorText();
             Exception E = myDevice.GetErrorExc();
-            // The exception box is only rewritten when an exception is present.
+            textBoxErrorExc.Text = "";
             if (E != null)
             {
-                textBoxErrorExc.Text = "";           
                 textBoxErrorExc.Text += "SOURCE: " + E.Source.ToString() + "\r\n";
                 textBoxErrorExc.Text += "MESSAGE: " + E.Message + "\r\n";
                 textBoxErrorExc.Text += "STACK: " + E.StackTrace + "\r\n";

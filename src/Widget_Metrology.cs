@@ -352,6 +352,7 @@ namespace WELRATRA
         public void SetDevice(EMC_DEVICE lDevice)
         {
             myDevice = lDevice;
+            buttonGetAll.Enabled = (myDevice != null);
             if (myDevice != null)
             {
                 // Value is reset before Maximum changes, so the selection always starts at phase 0
@@ -374,9 +375,17 @@ namespace WELRATRA
             }
             else
             {
-                // With no device only phase 0 can be selected, and the buttons keep their earlier
-                // enable states.
+                // With no device only phase 0 can be selected, and no reading button is enabled.
                 numericUpDownPhase.Maximum = 0;
+                buttonGetV.Enabled = false;
+                buttonGetI.Enabled = false;
+                buttonGetP.Enabled = false;
+                buttonGetQ.Enabled = false;
+                buttonGetS.Enabled = false;
+                buttonGetLF.Enabled = false;
+                buttonGetPH.Enabled = false;
+                buttonGetCF.Enabled = false;
+                buttonGetPF.Enabled = false;
             }
         }
 

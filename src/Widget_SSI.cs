@@ -144,8 +144,8 @@ namespace WELRATRA
         {
             try
             {
-                // Throws if myDevice is not an EMC_DEVICE_SSI; the catch turns that into a silent
-                // false with no message shown.
+                // Throws if myDevice is null or not an EMC_DEVICE_SSI; the catch shows that as a
+                // FAIL and returns false.
                 if (((EMC_DEVICE_SSI)myDevice).SetTarget(data))
                 {
                     textBoxResponse.Text = string.Format("PASS: Device 0x{0:X2} selected", data);
@@ -167,6 +167,7 @@ namespace WELRATRA
             }
             catch
             {
+                textBoxResponse.Text = string.Format("FAIL: Device 0x{0:X2} not selected", data);
                 return (false);
             }
         }
@@ -175,7 +176,7 @@ namespace WELRATRA
         {
             textBoxResponse.Text = "";
             textBoxResponse.Refresh();
-            if( ((EMC_DEVICE_SSI)myDevice).DisconnectTarget() )
+            if( myDevice != null && ((EMC_DEVICE_SSI)myDevice).DisconnectTarget() )
             {
                 textBoxResponse.Text = string.Format("PASS: Device De-Selected");
             }
@@ -209,7 +210,7 @@ namespace WELRATRA
         {
             textBoxResponse.Text = "";
             textBoxResponse.Refresh();
-            ((EMC_DEVICE_SSI)myDevice).DisconnectTarget(); //disconnect to allow scanning
+            if (myDevice != null) ((EMC_DEVICE_SSI)myDevice).DisconnectTarget(); //disconnect to allow scanning
             byte target = 1;
             // Scan tries addresses 1 upward and stops at the first one that answers; SelectTarget
             // also returns false when the call throws, so an exception just moves on to the next

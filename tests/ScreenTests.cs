@@ -415,6 +415,14 @@ namespace WELRATRA.Tests
                     Click(lSsi, "buttonReleaseTarget");
                     Assert.Equal("PASS: Device De-Selected", Text(lSsi, "textBoxResponse"));
                     Assert.False(lDevice.GetRegister24(0x10, ref lValue));
+
+                    // a page with no device fails its release and finds nothing in a scan
+                    Widget_SSI lNone = new Widget_SSI();
+                    lForm.Controls.Add(lNone);
+                    Click(lNone, "buttonReleaseTarget");
+                    Assert.Equal("FAIL", Text(lNone, "textBoxResponse"));
+                    Click(lNone, "buttonScan");
+                    Assert.Equal("No Device Selected", Text(lNone, "textBoxResponse"));
                 });
                 lDevice.Disconnect();
             }
@@ -573,6 +581,11 @@ namespace WELRATRA.Tests
                         Get<NumericUpDown>(lMetrology, "numericUpDownPhase").Value = 1;
                         Click(lMetrology, "buttonGetV");
                         Assert.Equal("120", Text(lMetrology, "textBoxGetV"));
+                        // with no device no reading can be asked for
+                        Widget_Metrology lNone = new Widget_Metrology(null);
+                        lForm.Controls.Add(lNone);
+                        Assert.False(Get<Button>(lNone, "buttonGetV").Enabled);
+                        Assert.False(Get<Button>(lNone, "buttonGetAll").Enabled);
 
                         // a column per phase, filled by the monitor's timer
                         lPDU.StartMonitor();
@@ -629,12 +642,12 @@ namespace WELRATRA.Tests
                         Assert.Contains("\r\nMESSAGE: port gone\r\n", lException);
                         Assert.Contains("STACK: ", lException);
 
-                        // a failure without an exception leaves the last one shown
+                        // a failure without an exception clears the last one shown
                         lDevice.Disconnect();
                         Assert.Equal("", lDevice.GetResponse());
                         Click(lError, "buttonUpdate");
                         Assert.Equal("GetResponseDevice Not Open", Text(lError, "textBoxErrorText"));
-                        Assert.Equal(lException, Text(lError, "textBoxErrorExc"));
+                        Assert.Equal("", Text(lError, "textBoxErrorExc"));
                     });
                 }
             }
