@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Threading;
 
@@ -29,6 +30,23 @@ namespace WELRATRA.Tests
             for (int i = 0; i < 100 && !File.Exists(Port); i++)
             {
                 Thread.Sleep(50);
+            }
+        }
+
+        /// <summary>
+        /// Runs lAction under a locale whose decimal separator is a comma (de-DE).
+        /// </summary>
+        public static void UnderCommaLocale(Action lAction)
+        {
+            CultureInfo lCulture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                lAction();
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = lCulture;
             }
         }
 

@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using System.IO;
 using WELREVEX_BASE;
 using Xunit;
@@ -54,18 +53,12 @@ namespace WELRATRA.Tests
                 Assert.True(lDevice.GetRegister(0x12, ref lValue));
                 Assert.Equal(-2.5, lValue);
                 // the board's decimal point stays a point under a comma locale
-                CultureInfo lCulture = CultureInfo.CurrentCulture;
-                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
-                try
+                Board.UnderCommaLocale(() =>
                 {
                     Assert.True(lDevice.SetRegister(0x13, 1.5));
                     Assert.True(lDevice.GetRegister(0x13, ref lValue));
                     Assert.Equal(1.5, lValue);
-                }
-                finally
-                {
-                    CultureInfo.CurrentCulture = lCulture;
-                }
+                });
 
                 // CE registers: the MAXQ writes '['
                 Assert.True(lDevice.GetCE(0x20, ref lSigned));

@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -74,18 +73,12 @@ namespace WELRATRA.Tests
                 Assert.Equal(1u, lData);
 
                 // the board's decimal point stays a point under a comma locale
-                CultureInfo lCulture = CultureInfo.CurrentCulture;
-                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
-                try
+                Board.UnderCommaLocale(() =>
                 {
                     Assert.True(lCli.SetRegister(0x33, 1.5));
                     Assert.True(lCli.GetRegister(0x33, ref lValue));
                     Assert.Equal(1.5, lValue);
-                }
-                finally
-                {
-                    CultureInfo.CurrentCulture = lCulture;
-                }
+                });
             }
             finally
             {
