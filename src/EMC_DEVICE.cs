@@ -786,7 +786,7 @@ namespace WELRATRA
                 // The raw register value is stored as the scale with no conversion. For example, a
                 // register holding 1000 sets LFSCALE to 1000.0. The read's bool result is not
                 // checked before the assignment.
-                GetRegister((int)LFSCALE_ADDR, ref retu);
+                GetRegister(LFSCALE_ADDR, ref retu);
                 LFSCALE = (double)retu;
                 // if the scale address is an in range address then the Scale is a moving value and needs to be requested from the device.
                 return LFSCALE;
@@ -835,16 +835,16 @@ namespace WELRATRA
                 }
 
                 // read the register LINE_FREQ_2
-                if (!GetRegister((int)l_lf_addr, ref retu))
+                if (!GetRegister(l_lf_addr, ref retu))
                 {
                     return 0;
                 }
-                if (!GetRegister((int)l_lf_addr, ref v_scaled))
+                if (!GetRegister(l_lf_addr, ref v_scaled))
                 {
                     return 0;
                 }
 
-                return (double)v_scaled;
+                return v_scaled;
 
             }
             catch
@@ -874,7 +874,7 @@ namespace WELRATRA
             else
             {
                 uint retu = 0;
-                GetRegister((int)TSCALE_ADDR, ref retu);
+                GetRegister(TSCALE_ADDR, ref retu);
                 TSCALE = (double)retu;
                 // if the scale address is an in range address then the Scale is a moving value and needs to be requested from the device.
                 return TSCALE;
@@ -924,16 +924,16 @@ namespace WELRATRA
                 }
 
                 // read the register TMEAN_2
-                if (!GetRegister((int)l_t_addr, ref retu))
+                if (!GetRegister(l_t_addr, ref retu))
                 {
                     return 0;
                 }
-                if (!GetRegister((int)l_t_addr, ref v_scaled))
+                if (!GetRegister(l_t_addr, ref v_scaled))
                 {
                     return 0;
                 }
 
-                return (double)v_scaled;
+                return v_scaled;
 
             }
             catch
@@ -962,7 +962,7 @@ namespace WELRATRA
             else
             {
                 uint retu = 0;
-                GetRegister((int)PFSCALE_ADDR, ref retu);
+                GetRegister(PFSCALE_ADDR, ref retu);
                 PFSCALE = (double)retu;
                 // if the scale address is an in range address then the Scale is a moving value and needs to be requested from the device.
                 return PFSCALE;
@@ -1033,16 +1033,16 @@ namespace WELRATRA
 
                 // The raw read happens first. If it fails, the double read is skipped and retu may
                 // be left partly updated by the device class.
-                if (!GetRegister((int)l_pf_addr, ref retu))
+                if (!GetRegister(l_pf_addr, ref retu))
                 {
                     return 0;
                 }
-                if (!GetRegister((int)l_pf_addr, ref v_scaled))
+                if (!GetRegister(l_pf_addr, ref v_scaled))
                 {
                     return 0;
                 }
 
-                return (double)v_scaled;
+                return v_scaled;
 
             }
             catch
@@ -1070,7 +1070,7 @@ namespace WELRATRA
             else
             {
                 uint retu = 0;
-                GetRegister((int)CFSCALE_ADDR, ref retu);
+                GetRegister(CFSCALE_ADDR, ref retu);
                 CFSCALE = (double)retu;
                 // if the scale address is an in range address then the Scale is a moving value and needs to be requested from the device.
                 return CFSCALE;
@@ -1128,16 +1128,16 @@ namespace WELRATRA
                     return 0; // do nothing if the address was not setup.
                 }
 
-                if (!GetRegister((int)l_cf_addr, ref retu))
+                if (!GetRegister(l_cf_addr, ref retu))
                 {
                     return 0;
                 }
-                if (!GetRegister((int)l_cf_addr, ref v_scaled))
+                if (!GetRegister(l_cf_addr, ref v_scaled))
                 {
                     return 0;
                 }
 
-                return (double)v_scaled;
+                return v_scaled;
 
             }
             catch
@@ -1165,7 +1165,7 @@ namespace WELRATRA
             else
             {
                 uint retu = 0;
-                GetRegister((int)PHSCALE_ADDR, ref retu);
+                GetRegister(PHSCALE_ADDR, ref retu);
                 PHSCALE = (double)retu;
                 // if the scale address is an in range address then the Scale is a moving value and needs to be requested from the device.
                 return PHSCALE;
@@ -1222,16 +1222,16 @@ namespace WELRATRA
                     return 0; // do nothing if the address was not setup.
                 }
 
-                if (!GetRegister((int)l_ph_addr, ref retu))
+                if (!GetRegister(l_ph_addr, ref retu))
                 {
                     return 0;
                 }
-                if (!GetRegister((int)l_ph_addr, ref v_scaled))
+                if (!GetRegister(l_ph_addr, ref v_scaled))
                 {
                     return 0;
                 }
 
-                return (double)v_scaled;
+                return v_scaled;
             }
             catch
             {
@@ -1257,7 +1257,7 @@ namespace WELRATRA
             else
             {
                 uint retu = 0;
-                GetRegister((int)l_vscale_addr, ref retu);
+                GetRegister(l_vscale_addr, ref retu);
                 VSCALE = (double)retu;
                 // if the scale address is an in range address then the Scale is a moving value and needs to be requested from the device.
                 return VSCALE;
@@ -1324,16 +1324,16 @@ namespace WELRATRA
                 }
 
                 // read the register 
-                if (!GetRegister((int)l_v_addr, ref retu))
+                if (!GetRegister(l_v_addr, ref retu))
                 {
                     return 0;
                 }
-                if (!GetRegister((int)l_v_addr, ref v_scaled))
+                if (!GetRegister(l_v_addr, ref v_scaled))
                 {
                     return 0;
                 }
 
-                return (double)v_scaled;
+                return v_scaled;
             }
             catch
             {
@@ -1357,7 +1357,7 @@ namespace WELRATRA
             else
             {
                 uint retu = 0;
-                GetRegister((int)ISCALE_ADDR, ref retu);
+                GetRegister(ISCALE_ADDR, ref retu);
                 ISCALE = (double)retu;
                 // if the scale address is an in range address then the Scale is a moving value and needs to be requested from the device.
                 return ISCALE;
@@ -1419,16 +1419,16 @@ namespace WELRATRA
                 }
 
                 // read the register 
-                if (!GetRegister((int)l_i_addr, ref retu))
+                if (!GetRegister(l_i_addr, ref retu))
                 {
                     return 0;
                 }
-                if (!GetRegister((int)l_i_addr, ref v_scaled))
+                if (!GetRegister(l_i_addr, ref v_scaled))
                 {
                     return 0;
                 }
 
-                return (double)v_scaled;
+                return v_scaled;
             }
             catch
             {
@@ -1452,7 +1452,7 @@ namespace WELRATRA
             else
             {
                 uint retu = 0;
-                GetRegister((int)PSCALE_ADDR, ref retu);
+                GetRegister(PSCALE_ADDR, ref retu);
                 PSCALE = (double)retu;
                 // if the scale address is an in range address then the Scale is a moving value and needs to be requested from the device.
                 return PSCALE;
@@ -1512,16 +1512,16 @@ namespace WELRATRA
                 }
 
                 // read the register 
-                if (!GetRegister((int)l_p_addr, ref retu))
+                if (!GetRegister(l_p_addr, ref retu))
                 {
                     return 0;
                 }
-                if (!GetRegister((int)l_p_addr, ref p_scaled))
+                if (!GetRegister(l_p_addr, ref p_scaled))
                 {
                     return 0;
                 }
 
-                return (double)p_scaled;
+                return p_scaled;
             }
             catch
             {
@@ -1582,16 +1582,16 @@ namespace WELRATRA
                 }
 
                 // read the register 
-                if (!GetRegister((int)l_q_addr, ref retu))
+                if (!GetRegister(l_q_addr, ref retu))
                 {
                     return 0;
                 }
-                if (!GetRegister((int)l_q_addr, ref p_scaled))
+                if (!GetRegister(l_q_addr, ref p_scaled))
                 {
                     return 0;
                 }
 
-                return (double)p_scaled;
+                return p_scaled;
 
             }
             catch
@@ -1653,16 +1653,16 @@ namespace WELRATRA
                 }
 
                 // read the register 
-                if (!GetRegister((int)l_s_addr, ref retu))
+                if (!GetRegister(l_s_addr, ref retu))
                 {
                     return 0;
                 }
-                if (!GetRegister((int)l_s_addr, ref p_scaled))
+                if (!GetRegister(l_s_addr, ref p_scaled))
                 {
                     return 0;
                 }
 
-                return (double)p_scaled;
+                return p_scaled;
 
             }
             catch
@@ -1724,16 +1724,16 @@ namespace WELRATRA
                 }
 
                 // read the register 
-                if (!GetRegister((int)l_v_addr, ref retu))
+                if (!GetRegister(l_v_addr, ref retu))
                 {
                     return 0;
                 }
-                if (!GetRegister((int)l_v_addr, ref v_scaled))
+                if (!GetRegister(l_v_addr, ref v_scaled))
                 {
                     return 0;
                 }
 
-                return (double)v_scaled;
+                return v_scaled;
             }
             catch
             {
@@ -1796,16 +1796,16 @@ namespace WELRATRA
                 }
 
                 // read the register 
-                if (!GetRegister((int)l_i_addr, ref retu))
+                if (!GetRegister(l_i_addr, ref retu))
                 {
                     return 0;
                 }
-                if (!GetRegister((int)l_i_addr, ref v_scaled))
+                if (!GetRegister(l_i_addr, ref v_scaled))
                 {
                     return 0;
                 }
 
-                return (double)v_scaled;
+                return v_scaled;
             }
             catch
             {
@@ -1866,16 +1866,16 @@ namespace WELRATRA
                 }
 
                 // read the register 
-                if (!GetRegister((int)l_p_addr, ref retu))
+                if (!GetRegister(l_p_addr, ref retu))
                 {
                     return 0;
                 }
-                if (!GetRegister((int)l_p_addr, ref p_scaled))
+                if (!GetRegister(l_p_addr, ref p_scaled))
                 {
                     return 0;
                 }
 
-                return (double)p_scaled;
+                return p_scaled;
             }
             catch
             {
@@ -1936,16 +1936,16 @@ namespace WELRATRA
                 }
 
                 // read the register 
-                if (!GetRegister((int)l_q_addr, ref retu))
+                if (!GetRegister(l_q_addr, ref retu))
                 {
                     return 0;
                 }
-                if (!GetRegister((int)l_q_addr, ref p_scaled))
+                if (!GetRegister(l_q_addr, ref p_scaled))
                 {
                     return 0;
                 }
 
-                return (double)p_scaled;
+                return p_scaled;
             }
             catch
             {
@@ -2006,16 +2006,16 @@ namespace WELRATRA
                 }
 
                 // read the register 
-                if (!GetRegister((int)l_s_addr, ref retu))
+                if (!GetRegister(l_s_addr, ref retu))
                 {
                     return 0;
                 }
-                if (!GetRegister((int)l_s_addr, ref s_scaled))
+                if (!GetRegister(l_s_addr, ref s_scaled))
                 {
                     return 0;
                 }
 
-                return (double)s_scaled;
+                return s_scaled;
             }
             catch
             {
@@ -2076,16 +2076,16 @@ namespace WELRATRA
                 }
 
                 // read the register 
-                if (!GetRegister((int)l_v_addr, ref retu))
+                if (!GetRegister(l_v_addr, ref retu))
                 {
                     return 0;
                 }
-                if (!GetRegister((int)l_v_addr, ref v_scaled))
+                if (!GetRegister(l_v_addr, ref v_scaled))
                 {
                     return 0;
                 }
 
-                return (double)v_scaled;
+                return v_scaled;
             }
             catch
             {
@@ -2148,16 +2148,16 @@ namespace WELRATRA
                 }
 
                 // read the register 
-                if (!GetRegister((int)l_i_addr, ref retu))
+                if (!GetRegister(l_i_addr, ref retu))
                 {
                     return 0;
                 }
-                if (!GetRegister((int)l_i_addr, ref v_scaled))
+                if (!GetRegister(l_i_addr, ref v_scaled))
                 {
                     return 0;
                 }
 
-                return (double)v_scaled;
+                return v_scaled;
             }
             catch
             {
@@ -2218,16 +2218,16 @@ namespace WELRATRA
                 }
 
                 // read the register 
-                if (!GetRegister((int)l_p_addr, ref retu))
+                if (!GetRegister(l_p_addr, ref retu))
                 {
                     return 0;
                 }
-                if (!GetRegister((int)l_p_addr, ref p_scaled))
+                if (!GetRegister(l_p_addr, ref p_scaled))
                 {
                     return 0;
                 }
 
-                return (double)p_scaled;
+                return p_scaled;
             }
             catch
             {
@@ -2288,16 +2288,16 @@ namespace WELRATRA
                 }
 
                 // read the register 
-                if (!GetRegister((int)l_q_addr, ref retu))
+                if (!GetRegister(l_q_addr, ref retu))
                 {
                     return 0;
                 }
-                if (!GetRegister((int)l_q_addr, ref p_scaled))
+                if (!GetRegister(l_q_addr, ref p_scaled))
                 {
                     return 0;
                 }
 
-                return (double)p_scaled;
+                return p_scaled;
             }
             catch
             {
@@ -2358,16 +2358,16 @@ namespace WELRATRA
                 }
 
                 // read the register 
-                if (!GetRegister((int)l_s_addr, ref retu))
+                if (!GetRegister(l_s_addr, ref retu))
                 {
                     return 0;
                 }
-                if (!GetRegister((int)l_s_addr, ref s_scaled))
+                if (!GetRegister(l_s_addr, ref s_scaled))
                 {
                     return 0;
                 }
 
-                return (double)s_scaled;
+                return s_scaled;
             }
             catch
             {
@@ -2438,16 +2438,16 @@ namespace WELRATRA
                 }
 
                 // read the register 
-                if (!GetRegister((int)l_v_addr, ref retu))
+                if (!GetRegister(l_v_addr, ref retu))
                 {
                     return 0;
                 }
-                if (!GetRegister((int)l_v_addr, ref v_scaled))
+                if (!GetRegister(l_v_addr, ref v_scaled))
                 {
                     return 0;
                 }
 
-                return (double)v_scaled;
+                return v_scaled;
             }
             catch
             {
@@ -2513,16 +2513,16 @@ namespace WELRATRA
                 }
 
                 // read the register 
-                if (!GetRegister((int)l_i_addr, ref retu))
+                if (!GetRegister(l_i_addr, ref retu))
                 {
                     return 0;
                 }
-                if (!GetRegister((int)l_i_addr, ref v_scaled))
+                if (!GetRegister(l_i_addr, ref v_scaled))
                 {
                     return 0;
                 }
 
-                return (double)v_scaled;
+                return v_scaled;
             }
             catch
             {
@@ -2555,7 +2555,7 @@ namespace WELRATRA
             else
             {
                 uint retu = 0;
-                GetRegister((int)ESCALE_ADDR, ref retu);
+                GetRegister(ESCALE_ADDR, ref retu);
                 ESCALE = (double)retu;
                 // if the scale address is an in range address then the Scale is a moving value and needs to be requested from the device.
                 return ESCALE;
@@ -2621,16 +2621,16 @@ namespace WELRATRA
                 }
 
                 // read the register 
-                if (!GetRegister((int)l_p_addr, ref retu))
+                if (!GetRegister(l_p_addr, ref retu))
                 {
                     return 0;
                 }
-                if (!GetRegister((int)l_p_addr, ref p_scaled))
+                if (!GetRegister(l_p_addr, ref p_scaled))
                 {
                     return 0;
                 }
 
-                return (double)p_scaled;
+                return p_scaled;
             }
             catch
             {
@@ -2696,16 +2696,16 @@ namespace WELRATRA
                 }
 
                 // read the register 
-                if (!GetRegister((int)l_q_addr, ref retu))
+                if (!GetRegister(l_q_addr, ref retu))
                 {
                     return 0;
                 }
-                if (!GetRegister((int)l_q_addr, ref p_scaled))
+                if (!GetRegister(l_q_addr, ref p_scaled))
                 {
                     return 0;
                 }
 
-                return (double)p_scaled;
+                return p_scaled;
             }
             catch
             {
@@ -2771,16 +2771,16 @@ namespace WELRATRA
                 }
 
                 // read the register 
-                if (!GetRegister((int)l_s_addr, ref retu))
+                if (!GetRegister(l_s_addr, ref retu))
                 {
                     return 0;
                 }
-                if (!GetRegister((int)l_s_addr, ref p_scaled))
+                if (!GetRegister(l_s_addr, ref p_scaled))
                 {
                     return 0;
                 }
 
-                return (double)p_scaled;
+                return p_scaled;
             }
             catch
             {
@@ -2846,16 +2846,16 @@ namespace WELRATRA
                 }
 
                 // read the register 
-                if (!GetRegister((int)l_p_addr, ref retu))
+                if (!GetRegister(l_p_addr, ref retu))
                 {
                     return 0;
                 }
-                if (!GetRegister((int)l_p_addr, ref p_scaled))
+                if (!GetRegister(l_p_addr, ref p_scaled))
                 {
                     return 0;
                 }
 
-                return (double)p_scaled;
+                return p_scaled;
             }
             catch
             {
@@ -2921,16 +2921,16 @@ namespace WELRATRA
                 }
 
                 // read the register 
-                if (!GetRegister((int)l_q_addr, ref retu))
+                if (!GetRegister(l_q_addr, ref retu))
                 {
                     return 0;
                 }
-                if (!GetRegister((int)l_q_addr, ref p_scaled))
+                if (!GetRegister(l_q_addr, ref p_scaled))
                 {
                     return 0;
                 }
 
-                return (double)p_scaled;
+                return p_scaled;
             }
             catch
             {
@@ -2996,16 +2996,16 @@ namespace WELRATRA
                 }
 
                 // read the register 
-                if (!GetRegister((int)l_s_addr, ref retu))
+                if (!GetRegister(l_s_addr, ref retu))
                 {
                     return 0;
                 }
-                if (!GetRegister((int)l_s_addr, ref p_scaled))
+                if (!GetRegister(l_s_addr, ref p_scaled))
                 {
                     return 0;
                 }
 
-                return (double)p_scaled;
+                return p_scaled;
             }
             catch
             {
@@ -3071,16 +3071,16 @@ namespace WELRATRA
                 }
 
                 // read the register 
-                if (!GetRegister((int)l_p_addr, ref retu))
+                if (!GetRegister(l_p_addr, ref retu))
                 {
                     return 0;
                 }
-                if (!GetRegister((int)l_p_addr, ref p_scaled))
+                if (!GetRegister(l_p_addr, ref p_scaled))
                 {
                     return 0;
                 }
 
-                return (double)p_scaled;
+                return p_scaled;
             }
             catch
             {
@@ -3146,16 +3146,16 @@ namespace WELRATRA
                 }
 
                 // read the register 
-                if (!GetRegister((int)l_q_addr, ref retu))
+                if (!GetRegister(l_q_addr, ref retu))
                 {
                     return 0;
                 }
-                if (!GetRegister((int)l_q_addr, ref p_scaled))
+                if (!GetRegister(l_q_addr, ref p_scaled))
                 {
                     return 0;
                 }
 
-                return (double)p_scaled;
+                return p_scaled;
             }
             catch
             {
@@ -3222,16 +3222,16 @@ namespace WELRATRA
                 }
 
                 // read the register 
-                if (!GetRegister((int)l_s_addr, ref retu))
+                if (!GetRegister(l_s_addr, ref retu))
                 {
                     return 0;
                 }
-                if (!GetRegister((int)l_s_addr, ref p_scaled))
+                if (!GetRegister(l_s_addr, ref p_scaled))
                 {
                     return 0;
                 }
 
-                return (double)p_scaled;
+                return p_scaled;
             }
             catch
             {
@@ -3305,16 +3305,16 @@ namespace WELRATRA
                 }
 
                 // read the register 
-                if (!GetRegister((int)l_v_addr, ref retu))
+                if (!GetRegister(l_v_addr, ref retu))
                 {
                     return 0;
                 }
-                if (!GetRegister((int)l_v_addr, ref v_scaled))
+                if (!GetRegister(l_v_addr, ref v_scaled))
                 {
                     return 0;
                 }
 
-                return (double)v_scaled;
+                return v_scaled;
 
             }
             catch
@@ -3388,16 +3388,16 @@ namespace WELRATRA
                 }
 
                 // read the register 
-                if (!GetRegister((int)l_i_addr, ref retu))
+                if (!GetRegister(l_i_addr, ref retu))
                 {
                     return 0;
                 }
-                if (!GetRegister((int)l_i_addr, ref v_scaled))
+                if (!GetRegister(l_i_addr, ref v_scaled))
                 {
                     return 0;
                 }
 
-                return (double)v_scaled;
+                return v_scaled;
 
             }
             catch
@@ -3459,16 +3459,16 @@ namespace WELRATRA
                 }
 
                 // read the register 
-                if (!GetRegister((int)l_v_addr, ref retu))
+                if (!GetRegister(l_v_addr, ref retu))
                 {
                     return 0;
                 }
-                if (!GetRegister((int)l_v_addr, ref v_scaled))
+                if (!GetRegister(l_v_addr, ref v_scaled))
                 {
                     return 0;
                 }
 
-                return (double)v_scaled;
+                return v_scaled;
             }
             catch
             {
@@ -3528,16 +3528,16 @@ namespace WELRATRA
                 }
 
                 // read the register 
-                if (!GetRegister((int)l_i_addr, ref retu))
+                if (!GetRegister(l_i_addr, ref retu))
                 {
                     return 0;
                 }
-                if (!GetRegister((int)l_i_addr, ref v_scaled))
+                if (!GetRegister(l_i_addr, ref v_scaled))
                 {
                     return 0;
                 }
 
-                return (double)v_scaled;
+                return v_scaled;
             }
             catch
             {
@@ -3598,16 +3598,16 @@ namespace WELRATRA
                 }
 
                 // read the register 
-                if (!GetRegister((int)l_p_addr, ref retu))
+                if (!GetRegister(l_p_addr, ref retu))
                 {
                     return 0;
                 }
-                if (!GetRegister((int)l_p_addr, ref v_scaled))
+                if (!GetRegister(l_p_addr, ref v_scaled))
                 {
                     return 0;
                 }
 
-                return (double)v_scaled;
+                return v_scaled;
             }
             catch
             {
@@ -3668,16 +3668,16 @@ namespace WELRATRA
                 }
 
                 // read the register 
-                if (!GetRegister((int)l_v_addr, ref retu))
+                if (!GetRegister(l_v_addr, ref retu))
                 {
                     return 0;
                 }
-                if (!GetRegister((int)l_v_addr, ref max))
+                if (!GetRegister(l_v_addr, ref max))
                 {
                     return 0;
                 }
 
-                return (double)max;
+                return max;
             }
             catch
             {
@@ -3736,16 +3736,16 @@ namespace WELRATRA
                 }
 
                 // read the register 
-                if (!GetRegister((int)l_i_addr, ref retu))
+                if (!GetRegister(l_i_addr, ref retu))
                 {
                     return 0;
                 }
-                if (!GetRegister((int)l_i_addr, ref v_scaled))
+                if (!GetRegister(l_i_addr, ref v_scaled))
                 {
                     return 0;
                 }
 
-                return (double)v_scaled;
+                return v_scaled;
             }
             catch
             {
@@ -3806,16 +3806,16 @@ namespace WELRATRA
                 }
 
                 // read the register 
-                if (!GetRegister((int)l_p_addr, ref retu))
+                if (!GetRegister(l_p_addr, ref retu))
                 {
                     return 0;
                 }
-                if (!GetRegister((int)l_p_addr, ref v_scaled))
+                if (!GetRegister(l_p_addr, ref v_scaled))
                 {
                     return 0;
                 }
 
-                return (double)v_scaled;
+                return v_scaled;
             }
             catch
             {
@@ -3876,16 +3876,16 @@ namespace WELRATRA
                 }
 
                 // read the register 
-                if (!GetRegister((int)l_q_addr, ref retu))
+                if (!GetRegister(l_q_addr, ref retu))
                 {
                     return 0;
                 }
-                if (!GetRegister((int)l_q_addr, ref v_scaled))
+                if (!GetRegister(l_q_addr, ref v_scaled))
                 {
                     return 0;
                 }
 
-                return (double)v_scaled;
+                return v_scaled;
             }
             catch
             {
@@ -3962,7 +3962,7 @@ namespace WELRATRA
             // negative in 24-bit two's complement.
             if (retu >= 0x800000)
             {
-                retu = retu | (UInt32)0xFF000000;
+                retu = retu | 0xFF000000;
             }
             return retu;
         }
