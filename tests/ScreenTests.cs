@@ -10,7 +10,7 @@ using Xunit;
 namespace WELRATRA.Tests
 {
     /// <summary>
-    /// The device windows and their pages (jobs 1-15) and the standalone controls (job 24), opened
+    /// The device windows and their pages and the standalone controls, opened
     /// as the program opens them (the device's own ShowDialog) on a device connected to the board
     /// stand-in or the FTDI stand-in. Each page is found on its tab, its buttons pressed with
     /// PerformClick and its text checked against the stand-in's registers.
@@ -134,7 +134,7 @@ namespace WELRATRA.Tests
         [Fact]
         public void EveryDeviceClassOpensItsWindowWithInfoFirstAndItsOwnPages()
         {
-            // job 1 for the classes StartTests does not open; not connected, every page still
+            // the classes StartTests does not open; not connected, every page still
             // builds and the status says so
             string lCom = "Power Energies Scale Direct {0} Monitor";
             string lLmu = "SSI Device Scale Config Command Calibration Power Energies Fundamentals MinMax Alarms Monitor";
@@ -175,7 +175,7 @@ namespace WELRATRA.Tests
                 lDevice.Connect(lBoard.Port);
                 Screen.Run(() => lDevice.ShowDialog(), lForm =>
                 {
-                    // job 7: the reply after the echo, up to the prompt
+                    // the reply after the echo, up to the prompt
                     Control lCli = Page(lForm, "CLI");
                     Get<TextBox>(lCli, "textBoxCommand").Text = ")1A$";
                     Click(lCli, "buttonSendCommand");
@@ -193,7 +193,7 @@ namespace WELRATRA.Tests
                     Assert.StartsWith("I\r\nWELRATRA board stand-in, text mode", Text(lCli, "textBoxInfo"));
                     Assert.EndsWith("\r\n>", Text(lCli, "textBoxInfo"));
 
-                    // job 2: the menu against the board, then against a port that is gone
+                    // the menu against the board, then against a port that is gone
                     string lConnected = "CONNECTED:" + lBoard.Port;
                     Assert.Equal(lConnected, Status(lForm));
                     Menu(lForm, "disconnectToolStripMenuItem").PerformClick();
@@ -209,7 +209,7 @@ namespace WELRATRA.Tests
                 });
             }
 
-            // job 2 through the FTDI stand-in
+            // the menu through the FTDI stand-in
             EMC_DEVICE_SPI_6610 lSpi = new EMC_DEVICE_SPI_6610();
             Screen.Run(() => lSpi.ShowDialog(), lForm =>
             {
@@ -233,7 +233,7 @@ namespace WELRATRA.Tests
                 lDevice.Connect(lBoard.Port);
                 Screen.Run(() => lDevice.ShowDialog(), lForm =>
                 {
-                    // job 3: a column per phase, read as the window opens; Update All reads again
+                    // a column per phase, read as the window opens; Update All reads again
                     Control lPower = Page(lForm, "Power");
                     Assert.Equal("230", Text(lPower, "myLoads_0", "textBoxGetV"));
                     Assert.Equal("5", Text(lPower, "myLoads_0", "textBoxGetI"));
@@ -248,7 +248,7 @@ namespace WELRATRA.Tests
                     Click(lPower, "buttonMeasure");
                     Assert.Equal("240", Text(lPower, "myLoads_0", "textBoxGetV"));
 
-                    // job 4: EPP of phase A only; the LMU cannot clear its accumulators
+                    // EPP of phase A only; the LMU cannot clear its accumulators
                     double lESCALE = (2 * 1 + 0x400000 / 8388608.0) * 0x400000 * 0x200000 / (4000.0 * 3600.0);
                     Control lEnergies = Page(lForm, "Energies");
                     Assert.Equal(Format(4 * lESCALE), Text(lEnergies, "groupBoxMeasurement0", "textBoxGetEPP"));
@@ -258,14 +258,14 @@ namespace WELRATRA.Tests
                     Click(lEnergies, "buttonClear");
                     Assert.Equal("FAIL", Text(lEnergies, "textBoxResponse"));
 
-                    // jobs 12, 13: the LMU keeps no fundamentals and no min/max
+                    // the LMU keeps no fundamentals and no min/max
                     Assert.Equal("NA", Text(Page(lForm, "Fundamentals"), "groupBoxMeasurement0", "textBoxGetFV"));
                     Control lMinMax = Page(lForm, "MinMax");
                     Assert.Equal("NA", Text(lMinMax, "groupBoxMeasurement0", "textBoxGetMaxV"));
                     Click(lMinMax, "buttonStart");
                     Assert.Equal("FAIL", Text(lMinMax, "textBoxResponse"));
 
-                    // job 5: scales from the board, fixed ones from the class
+                    // scales from the board, fixed ones from the class
                     Control lScale = Page(lForm, "Scale");
                     Click(lScale, "buttonGetAll");
                     Assert.Equal("5E-1", Text(lScale, "textBoxGetV"));
@@ -291,12 +291,11 @@ namespace WELRATRA.Tests
                 lDevice.Connect(lBoard.Port);
                 Screen.Run(() => lDevice.ShowDialog(), lForm =>
                 {
-                    // job 10
                     Control lDevicePage = Page(lForm, "Device");
                     Assert.Equal("6610+LMU Released 12,31,2005", Text(lDevicePage, "textBoxInfo"));
                     Assert.Equal("CONNECTED:" + lBoard.Port, Text(lDevicePage, "textBoxStatus"));
 
-                    // job 9: one reading's frames, in hex, once the page's timer has run
+                    // one reading's frames, in hex, once the page's timer has run
                     Control lMonitor = Page(lForm, "Monitor");
                     Click(lMonitor, "buttonClear");
                     Assert.Equal("", Text(lMonitor, "textBoxMonitor"));
@@ -304,7 +303,7 @@ namespace WELRATRA.Tests
                     Pump(() => Text(lMonitor, "textBoxMonitor").Contains("RX:"));
                     Assert.Equal("\r\nTX:0xAA 07 A3 89 01 E3 3F \r\nRX:0xAA 06 00 00 40 10 ", Text(lMonitor, "textBoxMonitor"));
 
-                    // job 11: each command lands in register 0; a saved calibration outlives a restart
+                    // each command lands in register 0; a saved calibration outlives a restart
                     uint lValue = 0;
                     Control lCommand = Page(lForm, "Command");
                     Assert.True(lDevice.SetRegister(129, 480u));
@@ -345,7 +344,7 @@ namespace WELRATRA.Tests
         [Fact]
         public void PpmFundamentalsPageShowsItsRegistersRaw()
         {
-            // job 12: FV 162, HV 171, FI 249 of the first measurement; the fourth has none
+            // FV 162, HV 171, FI 249 of the first measurement; the fourth has none
             using (Board lBoard = new Board(true, "162=0x1234", "171=5", "249=0x10"))
             {
                 EMC_DEVICE_SSI_78630_PPM lDevice = new EMC_DEVICE_SSI_78630_PPM();
@@ -378,7 +377,6 @@ namespace WELRATRA.Tests
                 lDevice.response_delay_max = 200;
                 Screen.Run(() => lDevice.ShowDialog(), lForm =>
                 {
-                    // job 6
                     Control lDirect = Page(lForm, "Direct");
                     Get<TextBox>(lDirect, "hextBoxAddress").Text = "10";
                     Click(lDirect, "buttonGet");
@@ -395,7 +393,7 @@ namespace WELRATRA.Tests
                     Click(lDirect, "buttonSet");
                     Assert.Equal("Input Data Format Error", Text(lDirect, "textBoxResponse"));
 
-                    // job 8: a bad address, an absent target, then the scan finds address 2
+                    // a bad address, an absent target, then the scan finds address 2
                     Control lSsi = Page(lForm, "SSI");
                     Get<TextBox>(lSsi, "hextBoxSetDeviceAddress").Text = "ZZ";
                     Click(lSsi, "buttonSetTarget");
@@ -431,7 +429,7 @@ namespace WELRATRA.Tests
         [Fact]
         public void SagAlarmsPageMirrorsTheAlarmRegistersAsCheckBoxes()
         {
-            // job 14: STATUS 78 (bits 0, 2, 23), MASK7 15 (bits 1, 8)
+            // STATUS 78 (bits 0, 2, 23), MASK7 15 (bits 1, 8)
             using (Board lBoard = new Board(true, "78=0x800005", "15=0x102"))
             {
                 EMC_DEVICE_SSI_6610_SAG lDevice = new EMC_DEVICE_SSI_6610_SAG();
@@ -477,7 +475,7 @@ namespace WELRATRA.Tests
         [Fact]
         public void Maxq3103WindowConnectsReadsWritesLogsAndRunsAScript()
         {
-            // job 15, on the FTDI stand-in (its chip memory is shared: every register read is
+            // on the FTDI stand-in (its chip memory is shared: every register read is
             // written here first)
             string lLog = TempFile("maxq3103.log");
             string lScript = TempFile("maxq3103-script.cs");
@@ -556,7 +554,7 @@ namespace WELRATRA.Tests
         [Fact]
         public void MetrologyAndPduControlsShowTheLmuReadingsPerPhase()
         {
-            // job 24 as the example hosts them: VSCALE 0.5, ISCALE 0.25, V 129/132, I 186, LF 327
+            // as the example hosts them: VSCALE 0.5, ISCALE 0.25, V 129/132, I 186, LF 327
             using (Board lBoard = new Board(true, "393=0x400000", "396=0x200000", "129=460", "132=240",
                 "186=20", "327=0x3C0000"))
             {
@@ -619,7 +617,6 @@ namespace WELRATRA.Tests
         [Fact]
         public void ErrorControlShowsTheLastFailedCall()
         {
-            // job 24
             using (Board lBoard = new Board(false))
             {
                 FailingPortCli lDevice = new FailingPortCli();

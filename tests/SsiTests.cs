@@ -4,8 +4,8 @@ using Xunit;
 namespace WELRATRA.Tests
 {
     /// <summary>
-    /// The SSI boards (job 19) and the register maps and scaled readings of the SSI device classes
-    /// (job 20), each class connected to the board stand-in in SSI mode. Expected readings are
+    /// The SSI boards and the register maps and scaled readings of the SSI device classes, each
+    /// class connected to the board stand-in in SSI mode. Expected readings are
     /// worked out by hand from the class code and the preset registers.
     /// </summary>
     public class SsiTests
