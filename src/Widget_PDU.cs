@@ -59,7 +59,7 @@ namespace WELRATRA
         {
             // Rebuilds every control. The panel stays hidden, and it is shown again only if the
             // build completes. A null device or any exception leaves it empty and hidden.
-            myDevice = myDevice = lDevice;
+            myDevice = lDevice;
             for (int i = Controls.Count - 1; i >= 0; i--)
             {
                 Controls[i].Dispose();
