@@ -323,10 +323,10 @@ namespace WELRATRA
             int ncmd = cmd_len;
             cmd[0] = MASTER_HEADER;
             cmd[1] = (byte)ncmd;
-            cmd[(int)ADDR_OFFSET] = SET_ADDRESS;
-            cmd[(int)ADDR_OFFSET + 1] = (byte)(addr & 0x00ff);
-            cmd[(int)ADDR_OFFSET + 2] = (byte)((addr >> 8) & 0x00ff);
-            cmd[(int)ADDR_OFFSET + 3] = READ_24;
+            cmd[ADDR_OFFSET] = SET_ADDRESS;
+            cmd[ADDR_OFFSET + 1] = (byte)(addr & 0x00ff);
+            cmd[ADDR_OFFSET + 2] = (byte)((addr >> 8) & 0x00ff);
+            cmd[ADDR_OFFSET + 3] = READ_24;
             cmd[ncmd - 1] = CalculateCheckSum(cmd, ncmd - 1);
             try
             {
@@ -334,11 +334,11 @@ namespace WELRATRA
                 if ((ncmd == 6) && (cmd[0] == MASTER_HEADER))
                 {
                     data = 0;
-                    data |= ((uint)cmd[(int)RETURN_OFFSET + 2]);
+                    data |= ((uint)cmd[RETURN_OFFSET + 2]);
                     data = data << 8;
-                    data |= ((uint)cmd[(int)RETURN_OFFSET + 1]);
+                    data |= ((uint)cmd[RETURN_OFFSET + 1]);
                     data = data << 8;
-                    data |= ((uint)cmd[(int)RETURN_OFFSET + 0]);
+                    data |= ((uint)cmd[RETURN_OFFSET + 0]);
 
                     return CheckCheckSum(cmd, ncmd);
                 }
@@ -367,10 +367,10 @@ namespace WELRATRA
             int ncmd = cmd_len;
             cmd[0] = MASTER_HEADER;
             cmd[1] = (byte)ncmd;
-            cmd[(int)ADDR_OFFSET] = SET_ADDRESS;
-            cmd[(int)ADDR_OFFSET + 1] = (byte)(addr & 0x00ff);
-            cmd[(int)ADDR_OFFSET + 2] = (byte)((addr >> 8) & 0x00ff);
-            cmd[(int)ADDR_OFFSET + 3] = READ_16;
+            cmd[ADDR_OFFSET] = SET_ADDRESS;
+            cmd[ADDR_OFFSET + 1] = (byte)(addr & 0x00ff);
+            cmd[ADDR_OFFSET + 2] = (byte)((addr >> 8) & 0x00ff);
+            cmd[ADDR_OFFSET + 3] = READ_16;
             cmd[ncmd - 1] = CalculateCheckSum(cmd, ncmd - 1);
             try
             {
@@ -378,9 +378,9 @@ namespace WELRATRA
                 if ((ncmd == 5) && (cmd[0] == MASTER_HEADER))
                 {
                     ldata = 0;
-                    ldata |= ((uint)cmd[(int)RETURN_OFFSET + 1]);
+                    ldata |= ((uint)cmd[RETURN_OFFSET + 1]);
                     ldata = ldata << 8;
-                    ldata |= ((uint)cmd[(int)RETURN_OFFSET + 0]);
+                    ldata |= ((uint)cmd[RETURN_OFFSET + 0]);
                     data = ldata;
                     return CheckCheckSum(cmd, ncmd);
                 }
@@ -409,10 +409,10 @@ namespace WELRATRA
             int ncmd = cmd_len;
             cmd[0] = MASTER_HEADER;
             cmd[1] = (byte)ncmd;
-            cmd[(int)ADDR_OFFSET] = SET_ADDRESS;
-            cmd[(int)ADDR_OFFSET + 1] = (byte)(addr & 0x00ff);
-            cmd[(int)ADDR_OFFSET + 2] = (byte)((addr >> 8) & 0x00ff);
-            cmd[(int)ADDR_OFFSET + 3] = READ_8;
+            cmd[ADDR_OFFSET] = SET_ADDRESS;
+            cmd[ADDR_OFFSET + 1] = (byte)(addr & 0x00ff);
+            cmd[ADDR_OFFSET + 2] = (byte)((addr >> 8) & 0x00ff);
+            cmd[ADDR_OFFSET + 3] = READ_8;
             cmd[ncmd - 1] = CalculateCheckSum(cmd, ncmd - 1);
             try
             {
@@ -420,7 +420,7 @@ namespace WELRATRA
                 if ((ncmd == 4) && (cmd[0] == MASTER_HEADER))
                 {
                     ldata = 0;
-                    ldata |= ((uint)cmd[(int)RETURN_OFFSET + 0]);
+                    ldata |= ((uint)cmd[RETURN_OFFSET + 0]);
                     data = ldata;
                     return CheckCheckSum(cmd, ncmd);
                 }
@@ -450,13 +450,13 @@ namespace WELRATRA
             int ncmd = cmd_len + 3;
             cmd[0] = MASTER_HEADER;
             cmd[1] = (byte)ncmd;
-            cmd[(int)ADDR_OFFSET] = SET_ADDRESS;
-            cmd[(int)ADDR_OFFSET + 1] = (byte)(addr & 0x00ff);
-            cmd[(int)ADDR_OFFSET + 2] = (byte)((addr >> 8) & 0x00ff);
-            cmd[(int)ADDR_OFFSET + 3] = WRITE_24;
-            cmd[(int)ADDR_OFFSET + 4] = (byte)(data & (uint)0xff);
-            cmd[(int)ADDR_OFFSET + 5] = (byte)((data >> 8) & (uint)0xff);
-            cmd[(int)ADDR_OFFSET + 6] = (byte)((data >> 16) & (uint)0xff);
+            cmd[ADDR_OFFSET] = SET_ADDRESS;
+            cmd[ADDR_OFFSET + 1] = (byte)(addr & 0x00ff);
+            cmd[ADDR_OFFSET + 2] = (byte)((addr >> 8) & 0x00ff);
+            cmd[ADDR_OFFSET + 3] = WRITE_24;
+            cmd[ADDR_OFFSET + 4] = (byte)(data & 0xff);
+            cmd[ADDR_OFFSET + 5] = (byte)((data >> 8) & 0xff);
+            cmd[ADDR_OFFSET + 6] = (byte)((data >> 16) & 0xff);
             cmd[ncmd - 1] = CalculateCheckSum(cmd, ncmd - 1);
             try
             {
@@ -486,12 +486,12 @@ namespace WELRATRA
             int ncmd = cmd_len + 2;
             cmd[0] = MASTER_HEADER;
             cmd[1] = (byte)ncmd;
-            cmd[(int)ADDR_OFFSET] = SET_ADDRESS;
-            cmd[(int)ADDR_OFFSET + 1] = (byte)(addr & 0x00ff);
-            cmd[(int)ADDR_OFFSET + 2] = (byte)((addr >> 8) & 0x00ff);
-            cmd[(int)ADDR_OFFSET + 3] = WRITE_16;
-            cmd[(int)ADDR_OFFSET + 4] = (byte)(data & (uint)0xff);
-            cmd[(int)ADDR_OFFSET + 5] = (byte)((data >> 8) & (uint)0xff);
+            cmd[ADDR_OFFSET] = SET_ADDRESS;
+            cmd[ADDR_OFFSET + 1] = (byte)(addr & 0x00ff);
+            cmd[ADDR_OFFSET + 2] = (byte)((addr >> 8) & 0x00ff);
+            cmd[ADDR_OFFSET + 3] = WRITE_16;
+            cmd[ADDR_OFFSET + 4] = (byte)(data & 0xff);
+            cmd[ADDR_OFFSET + 5] = (byte)((data >> 8) & 0xff);
             cmd[ncmd - 1] = CalculateCheckSum(cmd, ncmd - 1);
             try
             {
@@ -521,11 +521,11 @@ namespace WELRATRA
             int ncmd = cmd_len + 1;
             cmd[0] = MASTER_HEADER;
             cmd[1] = (byte)ncmd;
-            cmd[(int)ADDR_OFFSET] = SET_ADDRESS;
-            cmd[(int)ADDR_OFFSET + 1] = (byte)(addr & 0x00ff);
-            cmd[(int)ADDR_OFFSET + 2] = (byte)((addr >> 8) & 0x00ff);
-            cmd[(int)ADDR_OFFSET + 3] = WRITE_8;
-            cmd[(int)ADDR_OFFSET + 4] = (byte)(data & (uint)0xff);
+            cmd[ADDR_OFFSET] = SET_ADDRESS;
+            cmd[ADDR_OFFSET + 1] = (byte)(addr & 0x00ff);
+            cmd[ADDR_OFFSET + 2] = (byte)((addr >> 8) & 0x00ff);
+            cmd[ADDR_OFFSET + 3] = WRITE_8;
+            cmd[ADDR_OFFSET + 4] = (byte)(data & 0xff);
             cmd[ncmd - 1] = CalculateCheckSum(cmd, ncmd - 1);
             try
             {
@@ -554,9 +554,9 @@ namespace WELRATRA
             int ncmd = cmd_len - 1;
             cmd[0] = MASTER_HEADER;
             cmd[1] = (byte)ncmd;
-            cmd[(int)ADDR_OFFSET] = SET_ADDRESS;
-            cmd[(int)ADDR_OFFSET + 1] = (byte)(addr & (uint)0x00ff);
-            cmd[(int)ADDR_OFFSET + 2] = (byte)((addr >> 8) & 0x00ff);
+            cmd[ADDR_OFFSET] = SET_ADDRESS;
+            cmd[ADDR_OFFSET + 1] = (byte)(addr & 0x00ff);
+            cmd[ADDR_OFFSET + 2] = (byte)((addr >> 8) & 0x00ff);
             cmd[ncmd - 1] = CalculateCheckSum(cmd, ncmd - 1);
             try
             {
@@ -583,7 +583,7 @@ namespace WELRATRA
             int ncmd = cmd_len - 3;
             cmd[0] = MASTER_HEADER;
             cmd[1] = (byte)ncmd;
-            cmd[(int)ADDR_OFFSET] = DISCONNECT_TARGET;
+            cmd[ADDR_OFFSET] = DISCONNECT_TARGET;
             cmd[ncmd - 1] = CalculateCheckSum(cmd, ncmd - 1);
             try
             {
@@ -614,7 +614,7 @@ namespace WELRATRA
                 ncmd = cmd_len - 3;
                 cmd[0] = MASTER_HEADER;
                 cmd[1] = (byte)ncmd;
-                cmd[(int)ADDR_OFFSET] = (byte)(DISCONNECT_TARGET + address);
+                cmd[ADDR_OFFSET] = (byte)(DISCONNECT_TARGET + address);
                 cmd[ncmd - 1] = CalculateCheckSum(cmd, ncmd - 1);
             }
             else
@@ -622,8 +622,8 @@ namespace WELRATRA
                 ncmd = cmd_len - 2;
                 cmd[0] = MASTER_HEADER;
                 cmd[1] = (byte)ncmd;
-                cmd[(int)ADDR_OFFSET] = SELECT_TARGET_15;
-                cmd[(int)ADDR_OFFSET + 1] = address;
+                cmd[ADDR_OFFSET] = SELECT_TARGET_15;
+                cmd[ADDR_OFFSET + 1] = address;
                 cmd[ncmd - 1] = CalculateCheckSum(cmd, ncmd - 1);
             }
             try
@@ -729,11 +729,11 @@ namespace WELRATRA
                 rsp_len = rsp_len + Read(rsp, 1, 1);     // ask for the lenght byte
                 if (rsp_len != 2) return false;
 
-                for (int i = 2; i < rsp[(int)LEN_OFFSET]; i++)
+                for (int i = 2; i < rsp[LEN_OFFSET]; i++)
                 {
                     rsp_len = rsp_len + Read(rsp, i, 1);   // return the rest until we get the lenght
                 }
-                if (rsp_len != rsp[(int)LEN_OFFSET]) return false; // got the right amount of data?
+                if (rsp_len != rsp[LEN_OFFSET]) return false; // got the right amount of data?
                 return true;
             }
             catch
@@ -958,7 +958,7 @@ namespace WELRATRA
         {
             uint v1 = 0;
             bool b = GetRegister24(addr, ref v1);
-            data = (double)v1;
+            data = v1;
             return b;
         }
         public override bool SetRegister(int addr, uint data)
