@@ -322,7 +322,7 @@ namespace WELRATRA
             byte[] cmd = new byte[256];
             int ncmd = cmd_len;
             cmd[0] = MASTER_HEADER;
-            cmd[1] = (byte)ncmd;
+            cmd[LEN_OFFSET] = (byte)ncmd;
             cmd[ADDR_OFFSET] = SET_ADDRESS;
             cmd[ADDR_OFFSET + 1] = (byte)(addr & 0x00ff);
             cmd[ADDR_OFFSET + 2] = (byte)((addr >> 8) & 0x00ff);
@@ -366,7 +366,7 @@ namespace WELRATRA
             byte[] cmd = new byte[256];
             int ncmd = cmd_len;
             cmd[0] = MASTER_HEADER;
-            cmd[1] = (byte)ncmd;
+            cmd[LEN_OFFSET] = (byte)ncmd;
             cmd[ADDR_OFFSET] = SET_ADDRESS;
             cmd[ADDR_OFFSET + 1] = (byte)(addr & 0x00ff);
             cmd[ADDR_OFFSET + 2] = (byte)((addr >> 8) & 0x00ff);
@@ -408,7 +408,7 @@ namespace WELRATRA
             byte[] cmd = new byte[256];
             int ncmd = cmd_len;
             cmd[0] = MASTER_HEADER;
-            cmd[1] = (byte)ncmd;
+            cmd[LEN_OFFSET] = (byte)ncmd;
             cmd[ADDR_OFFSET] = SET_ADDRESS;
             cmd[ADDR_OFFSET + 1] = (byte)(addr & 0x00ff);
             cmd[ADDR_OFFSET + 2] = (byte)((addr >> 8) & 0x00ff);
@@ -449,7 +449,7 @@ namespace WELRATRA
             byte[] cmd = new byte[256];
             int ncmd = cmd_len + 3;
             cmd[0] = MASTER_HEADER;
-            cmd[1] = (byte)ncmd;
+            cmd[LEN_OFFSET] = (byte)ncmd;
             cmd[ADDR_OFFSET] = SET_ADDRESS;
             cmd[ADDR_OFFSET + 1] = (byte)(addr & 0x00ff);
             cmd[ADDR_OFFSET + 2] = (byte)((addr >> 8) & 0x00ff);
@@ -485,7 +485,7 @@ namespace WELRATRA
             byte[] cmd = new byte[256];
             int ncmd = cmd_len + 2;
             cmd[0] = MASTER_HEADER;
-            cmd[1] = (byte)ncmd;
+            cmd[LEN_OFFSET] = (byte)ncmd;
             cmd[ADDR_OFFSET] = SET_ADDRESS;
             cmd[ADDR_OFFSET + 1] = (byte)(addr & 0x00ff);
             cmd[ADDR_OFFSET + 2] = (byte)((addr >> 8) & 0x00ff);
@@ -520,7 +520,7 @@ namespace WELRATRA
             byte[] cmd = new byte[256];
             int ncmd = cmd_len + 1;
             cmd[0] = MASTER_HEADER;
-            cmd[1] = (byte)ncmd;
+            cmd[LEN_OFFSET] = (byte)ncmd;
             cmd[ADDR_OFFSET] = SET_ADDRESS;
             cmd[ADDR_OFFSET + 1] = (byte)(addr & 0x00ff);
             cmd[ADDR_OFFSET + 2] = (byte)((addr >> 8) & 0x00ff);
@@ -553,7 +553,7 @@ namespace WELRATRA
             byte[] cmd = new byte[256];
             int ncmd = cmd_len - 1;
             cmd[0] = MASTER_HEADER;
-            cmd[1] = (byte)ncmd;
+            cmd[LEN_OFFSET] = (byte)ncmd;
             cmd[ADDR_OFFSET] = SET_ADDRESS;
             cmd[ADDR_OFFSET + 1] = (byte)(addr & 0x00ff);
             cmd[ADDR_OFFSET + 2] = (byte)((addr >> 8) & 0x00ff);
@@ -582,7 +582,7 @@ namespace WELRATRA
             byte[] cmd = new byte[256];
             int ncmd = cmd_len - 3;
             cmd[0] = MASTER_HEADER;
-            cmd[1] = (byte)ncmd;
+            cmd[LEN_OFFSET] = (byte)ncmd;
             cmd[ADDR_OFFSET] = DISCONNECT_TARGET;
             cmd[ncmd - 1] = CalculateCheckSum(cmd, ncmd - 1);
             try
@@ -613,7 +613,7 @@ namespace WELRATRA
             {
                 ncmd = cmd_len - 3;
                 cmd[0] = MASTER_HEADER;
-                cmd[1] = (byte)ncmd;
+                cmd[LEN_OFFSET] = (byte)ncmd;
                 cmd[ADDR_OFFSET] = (byte)(DISCONNECT_TARGET + address);
                 cmd[ncmd - 1] = CalculateCheckSum(cmd, ncmd - 1);
             }
@@ -621,7 +621,7 @@ namespace WELRATRA
             {
                 ncmd = cmd_len - 2;
                 cmd[0] = MASTER_HEADER;
-                cmd[1] = (byte)ncmd;
+                cmd[LEN_OFFSET] = (byte)ncmd;
                 cmd[ADDR_OFFSET] = SELECT_TARGET_15;
                 cmd[ADDR_OFFSET + 1] = address;
                 cmd[ncmd - 1] = CalculateCheckSum(cmd, ncmd - 1);
@@ -726,7 +726,7 @@ namespace WELRATRA
                 if (rsp_len != 1) return false;
                 if (rsp[0] != MASTER_HEADER) return true; // didn't get the sync byte
 
-                rsp_len = rsp_len + Read(rsp, 1, 1);     // ask for the lenght byte
+                rsp_len = rsp_len + Read(rsp, LEN_OFFSET, 1);     // ask for the lenght byte
                 if (rsp_len != 2) return false;
 
                 for (int i = 2; i < rsp[LEN_OFFSET]; i++)
