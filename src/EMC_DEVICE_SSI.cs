@@ -1136,8 +1136,7 @@ namespace WELRATRA
 
         public override double GetISCALE()
         {
-            int lISCALE_ADDR = ISCALE_ADDR;
-            if (lISCALE_ADDR < 0) return ISCALE;
+            if (ISCALE_ADDR < 0) return ISCALE;
             uint reg = 0;
             GetRegister(ISCALE_ADDR, ref reg);
             ISCALE = reg / 8388608.0;
