@@ -74,7 +74,7 @@ namespace WELRATRA
                 if (GetRegister24(addr_scale, ref scale) == false)
                     return 0;
                 else
-                    r =(double)(l) / (double)(scale);
+                    r = l / scale;
 
                 return r;
             }
@@ -99,7 +99,7 @@ namespace WELRATRA
                 if (GetRegister24(addr_scale, ref scale) == false)
                     return 0;
                 else
-                    r = (double)(l) / (double)(scale);
+                    r = l / scale;
 
                 return r;
             }
@@ -124,7 +124,7 @@ namespace WELRATRA
                 if (GetRegister24(addr_scale, ref scale) == false)
                     return 0;
                 else
-                    r = (double)(l) / (double)(scale);
+                    r = l / scale;
 
                 return r;
             }
@@ -143,7 +143,7 @@ namespace WELRATRA
                     return 0;
                 // The raw value is cast straight to int, not through ToInt24 as T, LF, PF, P and Q
                 // are. Raw 230000 gives 230.0 V.
-                retval = (double)((int)retu) / (double)(VSCALE);
+                retval = (double)((int)retu) / VSCALE;
 
                 return (retval);
             }
@@ -161,7 +161,7 @@ namespace WELRATRA
                 if (GetRegister24(addr, ref retu) == false)
                     return 0;
                 // Raw 52000 over ISCALE 10000 gives 5.2 A.
-                retval = (double)((int)retu) / (double)(ISCALE);
+                retval = (double)((int)retu) / ISCALE;
 
                 return (retval);
             }
@@ -177,7 +177,7 @@ namespace WELRATRA
 
                 if (GetRegister24(addr, ref retu) == false)
                     return 0;
-                retval = (double)ToInt24(retu) / (double)(PSCALE);
+                retval = (double)ToInt24(retu) / PSCALE;
 
                 return (retval);
             }
@@ -195,7 +195,7 @@ namespace WELRATRA
                 if (GetRegister24(addr, ref retu) == false)
                     return 0;
                 // Q and S share PSCALE with P.
-                retval = (double)ToInt24(retu) / (double)(PSCALE);
+                retval = (double)ToInt24(retu) / PSCALE;
 
 
                 return (retval);
@@ -212,7 +212,7 @@ namespace WELRATRA
 
                 if (GetRegister24(addr, ref retu) == false)
                     return 0;
-                retval = (double)((int)retu) / (double)(PSCALE);
+                retval = (double)((int)retu) / PSCALE;
 
 
                 return (retval);
