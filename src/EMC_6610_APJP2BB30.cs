@@ -137,9 +137,8 @@ namespace WELRATRA
             try
             {
                 double retval = 0.0;
-                int addr = V_ADDR[phase];
 
-                if (GetRegister24(addr, ref retu) == false)
+                if (GetRegister24(V_ADDR[phase], ref retu) == false)
                     return 0;
                 // The raw value is cast straight to int, not through ToInt24 as T, LF, PF, P and Q
                 // are. Raw 230000 gives 230.0 V.
@@ -156,9 +155,7 @@ namespace WELRATRA
 
                 double retval = 0.0;
 
-                int addr = I_ADDR[phase];
-
-                if (GetRegister24(addr, ref retu) == false)
+                if (GetRegister24(I_ADDR[phase], ref retu) == false)
                     return 0;
                 // Raw 52000 over ISCALE 10000 gives 5.2 A.
                 retval = (double)((int)retu) / ISCALE;
@@ -173,9 +170,8 @@ namespace WELRATRA
             {
 
                 double retval = 0.0;
-                int addr = P_ADDR[phase];
 
-                if (GetRegister24(addr, ref retu) == false)
+                if (GetRegister24(P_ADDR[phase], ref retu) == false)
                     return 0;
                 retval = (double)ToInt24(retu) / PSCALE;
 
@@ -190,9 +186,8 @@ namespace WELRATRA
             {
 
                 double retval = 0.0;
-                int addr = Q_ADDR[phase];
 
-                if (GetRegister24(addr, ref retu) == false)
+                if (GetRegister24(Q_ADDR[phase], ref retu) == false)
                     return 0;
                 // Q and S share PSCALE with P.
                 retval = (double)ToInt24(retu) / PSCALE;
@@ -208,9 +203,8 @@ namespace WELRATRA
             try
             {
                 double retval = 0.0;
-                int addr = S_ADDR[phase];
 
-                if (GetRegister24(addr, ref retu) == false)
+                if (GetRegister24(S_ADDR[phase], ref retu) == false)
                     return 0;
                 retval = (double)((int)retu) / PSCALE;
 
