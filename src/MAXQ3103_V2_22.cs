@@ -331,7 +331,7 @@ namespace WELRATRA
 
             // The 32-bit value is sign-extended, then negated, then divided by 128000. Raw
             // 0xFFFF0000 is -65536, which gives +0.512.
-            return (double)(-1.0 * (((reg_data & 0x80000000) != 0) ? (reg_data - 0x100000000) : (reg_data)) / 128000.0);
+            return (-1.0 * (((reg_data & 0x80000000) != 0) ? (reg_data - 0x100000000) : (reg_data)) / 128000.0);
         }
         public double GetQ()
         {
@@ -347,7 +347,7 @@ namespace WELRATRA
 
             getRegister4(0x3B4, ref reg_data);
 
-            return (double)(-1.0 * (((reg_data & 0x80000000) != 0) ? (reg_data - 0x100000000) : (reg_data)) / 128000.0);
+            return (-1.0 * (((reg_data & 0x80000000) != 0) ? (reg_data - 0x100000000) : (reg_data)) / 128000.0);
 
         }
         public double GetS()
@@ -471,7 +471,7 @@ namespace WELRATRA
                     // Each byte enters at the top and earlier ones shift down, so 0x78 0x56 0x34
                     // 0x12 ends as 0x12345678.
                     data >>= 8;
-                    data |= ((uint)RxMessageDat[0] << (int)24);
+                    data |= ((uint)RxMessageDat[0] << 24);
                     if (RxMessageLen == 0)
                         return true;
                 }
@@ -527,7 +527,7 @@ namespace WELRATRA
         /// </summary>
         public double gain_2_double(uint ugain)
         {
-            double ramp = (double)(ugain & 0xFFFFFF);
+            double ramp = ugain & 0xFFFFFF;
 
             if (ramp < 0)
                 throw new System.Exception(string.Format("negative gain! ugain: {0,8:X8} dgain: {0}", ugain, ramp));
