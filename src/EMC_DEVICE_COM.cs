@@ -235,7 +235,7 @@ namespace WELRATRA
 					{
 						ltime = monitorRxHeader ? "\r\nRX:0x"+ltime : "";
 						monitorRxHeader = false;
-						ltime += string.Format("{0,2:X2} ",(byte)ldata);
+						ltime += string.Format("{0,2:X2} ",ldata);
 					}
 
 					foreach (char ic in ltime)
