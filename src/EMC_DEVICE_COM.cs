@@ -220,25 +220,25 @@ namespace WELRATRA
 			{
 				lock (myMonitorQueue)
 				{
-					string ltime = "";
+					string ltext = "";
 					if (protocol_is_text_based)
 					{
 						// The RX header is written only on the first byte after a TX entry or at
 						// startup, so a run of received bytes shares one "RX:" line, e.g.
 						// "\r\nRX:0x0A 1B ".
-						ltime = monitorRxHeader ? "\r\nRX:"+ltime : "";
+						ltext = monitorRxHeader ? "\r\nRX:"+ltext : "";
 						monitorRxHeader = false;
 
-						ltime += (char)ldata;
+						ltext += (char)ldata;
 					}
 					else
 					{
-						ltime = monitorRxHeader ? "\r\nRX:0x"+ltime : "";
+						ltext = monitorRxHeader ? "\r\nRX:0x"+ltext : "";
 						monitorRxHeader = false;
-						ltime += string.Format("{0,2:X2} ",ldata);
+						ltext += string.Format("{0,2:X2} ",ldata);
 					}
 
-					foreach (char ic in ltime)
+					foreach (char ic in ltext)
 					{
 						myMonitorQueue.Enqueue(ic);
 					}
@@ -336,9 +336,8 @@ namespace WELRATRA
 			{
 				lock(myMonitorQueue)
 				{
-					string ltime = llog;
-					ltime = "\r\nTX:" + ltime;
-					foreach (char ic in ltime)
+					string ltext = "\r\nTX:" + llog;
+					foreach (char ic in ltext)
 					{
 						myMonitorQueue.Enqueue(ic);
 					}
