@@ -1297,7 +1297,7 @@ namespace WELRATRA
         {
             lock (this)
             {
-                if (lConnectionState != 0 && lConnectionState != myConnectionState)
+                if (lConnectionState != UNKNOWN && lConnectionState != myConnectionState)
                 {
                     ToggleAutoReport();
                     DateTime lastCheck = DateTime.Now;
