@@ -309,7 +309,7 @@ namespace WELRATRA
                     byte[] writedata = new byte[256];
                     uint numofBytestoread = 3;
                     byte[] readdata = new byte[256];
-                    writedata[0] = (byte)(0x01);
+                    writedata[0] = 0x01;
                     // The address goes in bits 7..2, with bit 1 clear for a read, so only
                     // addresses 0 to 63 fit. For example, address 5 is sent as 0x14.
                     writedata[1] = (byte)(address << 2);
@@ -374,7 +374,7 @@ namespace WELRATRA
                     byte[] writedata = new byte[256];
                     uint numofBytestoread = 3;
                     byte[] readdata = new byte[256];
-                    writedata[0] = (byte)(0x03);
+                    writedata[0] = 0x03;
                     // Pages 64 to 75 are sent with bit 7 set, so page 74 goes out as 0xCA. Other
                     // pages are sent unchanged.
                     writedata[1] = (byte)((((page <= 75) && (page >= 64)) ? (0x80) : 00) + page);

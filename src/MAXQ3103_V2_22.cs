@@ -508,8 +508,8 @@ namespace WELRATRA
             TxMessageDat[3] = (byte)((data >> 8) & 0xFF);
             TxMessageDat[4] = (byte)((data >> 16) & 0xFF);
             TxMessageDat[5] = (byte)((data >> 24) & 0xFF);
-            TxMessageDat[6] = (byte)(0x00);
-            TxMessageDat[7] = (byte)(0x00);
+            TxMessageDat[6] = 0x00;
+            TxMessageDat[7] = 0x00;
             
             RxMessageLen = 2;
             //Write the data:
